@@ -42,6 +42,10 @@ namespace ElveRo.WebCommUtils.Logging {
       /// </summary>
       Comm = 0x800,
       /// <summary>
+      /// Requests and responses exchanged with a device.
+      /// </summary>
+      MtReqResp = 0x1000,
+      /// <summary>
       /// All Messages that contain information on the time needed to execute some action
       /// </summary>
       Timing = 0x8000,

@@ -92,7 +92,7 @@ namespace ElveRo.WebCommUtils.Comm.HttpClient {
        ///<summary>
        /// nothing happening on Request side
        /// </summary>
-      Idle,
+      NotInitiated,
       ///<summary>
       /// request line is being sent
       /// </summary>

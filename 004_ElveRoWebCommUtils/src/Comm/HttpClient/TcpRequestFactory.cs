@@ -1,6 +1,7 @@
 using System.Net;
 using System.Net.Sockets;
 using ElveRo.WebCommUtils.Logging;
+using ElveRo.WebCommUtils.Maintenance;
 
 namespace ElveRo.WebCommUtils.Comm.HttpClient
 {

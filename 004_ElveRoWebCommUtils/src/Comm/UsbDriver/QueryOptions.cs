@@ -12,6 +12,8 @@ namespace ElveRo.WebCommUtils.Comm.UsbDriver {
       xx7 = 1,
       Classic = 2,
       LanverexDriver = 4,
-      DriverX = 8
+      DriverX = 8,
+      VendorId = LanverexDriver | DriverX,
+      DevicePath = xx7 | Classic
    }
 }
