@@ -63,6 +63,10 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
         private LanguageManager _langman;
         public bool keepIniFiles;
 
+        public Device() : this(false)
+        {
+        }
+
         public Device(bool keepIniFiles)
         {
             this.Package = new UpdatePackage();

@@ -165,7 +165,7 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
             // value is string version
             String[] vers = value.Split('.');
             Boolean hasRelLabel = false;
-            foreach (ReleaseType release in (ReleaseType[])Enum.GetValues(typeof(ReleaseType)))
+            foreach (ReleaseType release in ((ReleaseType[])Enum.GetValues(typeof(ReleaseType))).OrderByDescending(r => GetReleaseTypeString(r).Length))
             {
                 // The release label is matched case-insensitively at the start of the first part
                 // and removed before parsing the number.

@@ -4,7 +4,6 @@ using System.Runtime.Serialization;
 using System.Security;
 using System.Text.RegularExpressions;
 using System.Web.Security;
-using EasyUpdate.Packager;
 using ElveRo.PG5.PasswordEval;
 
 namespace ZALRIVO.PG5.Addon.EasyUpdateWizard

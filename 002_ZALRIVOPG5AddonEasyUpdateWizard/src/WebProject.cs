@@ -112,7 +112,7 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
             if (!Selected) return true;
 
             if (string.IsNullOrEmpty(FileName)) throw new DeviceException(DeviceException.ErrorCodes.EmptyWebFileName, null, null);
-            if (!File.Exists(FileName)) throw new DeviceException(DeviceException.ErrorCodes.WebFileNotExist, new string[] { FileName }, null);
+            if (!File.Exists(FileName)) throw new DeviceException(DeviceException.ErrorCodes.MissingWebFile, new string[] { FileName }, null);
 
             return true;
         }

@@ -16,7 +16,8 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
     {
         Intern = 0,
         Final,
-        Service
+        Service,
+        Beta
     }
 
     public enum PasswordStrength

@@ -630,7 +630,7 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
             this.cbClean.TabIndex = 42;
             this.cbClean.Text = "&Delete files in the destination folder";
             this.cbClean.UseVisualStyleBackColor = true;
-            this.cbClean.CheckStateChanged += new System.EventHandler(this.cbClean_CheckStateChanged);
+            this.cbClean.CheckedChanged += new System.EventHandler(this.cbClean_CheckStateChanged);
             // 
             // cbUserDb
             // 
@@ -642,7 +642,7 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
             this.cbUserDb.TabIndex = 43;
             this.cbUserDb.Text = "Download &user database";
             this.cbUserDb.UseVisualStyleBackColor = true;
-            this.cbUserDb.CheckStateChanged += new System.EventHandler(this.cbUserDb_CheckStateChanged);
+            this.cbUserDb.CheckedChanged += new System.EventHandler(this.cbUserDb_CheckStateChanged);
             // 
             // lbDeviceProgram
             // 
@@ -710,7 +710,7 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
             this.cdDeleteWebPageFolder.TabIndex = 44;
             this.cdDeleteWebPageFolder.Text = "&Delete standard webpages folder";
             this.cdDeleteWebPageFolder.UseVisualStyleBackColor = true;
-            this.cdDeleteWebPageFolder.CheckStateChanged += new System.EventHandler(this.cdDeleteWebPageFolder_CheckStateChanged);
+            this.cdDeleteWebPageFolder.CheckedChanged += new System.EventHandler(this.cdDeleteWebPageFolder_CheckStateChanged);
             // 
             // grConnection
             // 
@@ -906,7 +906,7 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
             this.cbFirmware.TabIndex = 26;
             this.cbFirmware.Text = "&Firmware:";
             this.cbFirmware.UseVisualStyleBackColor = true;
-            this.cbFirmware.CheckStateChanged += new System.EventHandler(this.cbFirmware_CheckStateChanged);
+            this.cbFirmware.CheckedChanged += new System.EventHandler(this.cbFirmware_CheckStateChanged);
             // 
             // cbWebEditor
             // 
@@ -918,7 +918,7 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
             this.cbWebEditor.TabIndex = 27;
             this.cbWebEditor.Text = "&WebEditor Pages:";
             this.cbWebEditor.UseVisualStyleBackColor = true;
-            this.cbWebEditor.CheckStateChanged += new System.EventHandler(this.cbWebEditor_CheckStateChanged);
+            this.cbWebEditor.CheckedChanged += new System.EventHandler(this.cbWebEditor_CheckStateChanged);
             // 
             // cbDevice
             // 
@@ -932,7 +932,7 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
             this.cbDevice.TabIndex = 28;
             this.cbDevice.Text = "&Device:";
             this.cbDevice.UseVisualStyleBackColor = true;
-            this.cbDevice.CheckStateChanged += new System.EventHandler(this.cbDevice_CheckStateChanged);
+            this.cbDevice.CheckedChanged += new System.EventHandler(this.cbDevice_CheckStateChanged);
             // 
             // lbDeviceDescr
             // 

@@ -236,7 +236,7 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
             // Source, Target, Generate, Result.
             switch ((Pages)tabPages.SelectedIndex)
             {
-                case  Pages.Devices:
+                case  Pages.Device:
                     updateDevicePageControls();
                     break;
 

@@ -228,7 +228,8 @@ namespace ElveRo.PG5 {
         /// </summary>
         public new Section this[string key] {
             get {
-                return base[key];
+                Section section;
+                return TryGetValue(key, out section) ? section : null;
             }
             set {
                 if (IsDisposed) {
@@ -1301,7 +1302,8 @@ namespace ElveRo.PG5 {
             /// </summary>
             new public Property this[string key] {
                 get {
-                    return base[key];
+                    Property property;
+                    return TryGetValue(key, out property) ? property : null;
                 }
                 set {
                     if (IsDisposed) {

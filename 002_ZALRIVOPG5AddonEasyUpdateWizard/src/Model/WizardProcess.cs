@@ -15,7 +15,6 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard.Model
     /// </summary>
     class WizardProcess
     {
-        public delegate void ProcessResultDelegate(int exitcode);
         public event ProcessResultDelegate ProcessResultEvent;
 
         /// <summary>
