@@ -56,7 +56,7 @@ namespace ElveRo.PG5
             this.Action = NotifyCollectionChangedAction.Reset;
         }
 
-        public CollectionChangingEventArgs(NotifyCollectionChangedAction action, ICollection<object> changedItems)
+        public CollectionChangingEventArgs(NotifyCollectionChangedAction action, System.Collections.ICollection changedItems)
         {
             // The null check runs before the action check, so a null list throws
             // ArgumentNullException even when the action is invalid.
@@ -76,7 +76,7 @@ namespace ElveRo.PG5
                 this.OldItems = changedItems;
         }
 
-        public CollectionChangingEventArgs(NotifyCollectionChangedAction action, ICollection<object> newItems, ICollection<object> oldItems)
+        public CollectionChangingEventArgs(NotifyCollectionChangedAction action, System.Collections.ICollection newItems, System.Collections.ICollection oldItems)
         {
             if (newItems == null || oldItems == null)
                 throw new ArgumentNullException();
@@ -92,7 +92,7 @@ namespace ElveRo.PG5
         /// <summary>
         /// Short form for a Move of the given items, which must be non-null and non-empty.
         /// </summary>
-        public CollectionChangingEventArgs(ICollection<object> changedItems)
+        public CollectionChangingEventArgs(System.Collections.ICollection changedItems)
         {
             if (changedItems == null)
                 throw new ArgumentNullException();
@@ -106,8 +106,8 @@ namespace ElveRo.PG5
         }
 
         public NotifyCollectionChangedAction Action { get; private set; }
-        public ICollection<object> NewItems { get; private set; }
-        public ICollection<object> OldItems { get; private set; }
+        public System.Collections.ICollection NewItems { get; private set; }
+        public System.Collections.ICollection OldItems { get; private set; }
     }
 
     /// <summary>
@@ -121,7 +121,7 @@ namespace ElveRo.PG5
             this.Action = NotifyCollectionChangedAction.Reset;
         }
 
-        public CollectionChangingCancelEventArgs(NotifyCollectionChangedAction action, ICollection<object> changedItems)
+        public CollectionChangingCancelEventArgs(NotifyCollectionChangedAction action, System.Collections.ICollection changedItems)
         {
             if (changedItems == null)
                 throw new ArgumentNullException();
@@ -134,7 +134,7 @@ namespace ElveRo.PG5
                 this.OldItems = changedItems;
         }
 
-        public CollectionChangingCancelEventArgs(NotifyCollectionChangedAction action, ICollection<object> newItems, ICollection<object> oldItems)
+        public CollectionChangingCancelEventArgs(NotifyCollectionChangedAction action, System.Collections.ICollection newItems, System.Collections.ICollection oldItems)
         {
             if (newItems == null || oldItems == null)
                 throw new ArgumentNullException();
@@ -145,7 +145,7 @@ namespace ElveRo.PG5
             this.OldItems = oldItems;
         }
 
-        public CollectionChangingCancelEventArgs(ICollection<object> changedItems)
+        public CollectionChangingCancelEventArgs(System.Collections.ICollection changedItems)
         {
             if (changedItems == null)
                 throw new ArgumentNullException();
@@ -157,8 +157,8 @@ namespace ElveRo.PG5
         }
 
         public NotifyCollectionChangedAction Action { get; private set; }
-        public ICollection<object> NewItems { get; private set; }
-        public ICollection<object> OldItems { get; private set; }
+        public System.Collections.ICollection NewItems { get; private set; }
+        public System.Collections.ICollection OldItems { get; private set; }
     }
 
     /// <summary>
@@ -172,7 +172,7 @@ namespace ElveRo.PG5
             this.Action = NotifyCollectionChangedAction.Reset;
         }
 
-        public CollectionChangedEventArgs(NotifyCollectionChangedAction action, ICollection<object> changedItems)
+        public CollectionChangedEventArgs(NotifyCollectionChangedAction action, System.Collections.ICollection changedItems)
         {
             if (changedItems == null)
                 throw new ArgumentNullException();
@@ -185,7 +185,7 @@ namespace ElveRo.PG5
                 this.OldItems = changedItems;
         }
 
-        public CollectionChangedEventArgs(NotifyCollectionChangedAction action, ICollection<object> newItems, ICollection<object> oldItems)
+        public CollectionChangedEventArgs(NotifyCollectionChangedAction action, System.Collections.ICollection newItems, System.Collections.ICollection oldItems)
         {
             if (newItems == null || oldItems == null)
                 throw new ArgumentNullException();
@@ -196,7 +196,7 @@ namespace ElveRo.PG5
             this.OldItems = oldItems;
         }
 
-        public CollectionChangedEventArgs(ICollection<object> changedItems)
+        public CollectionChangedEventArgs(System.Collections.ICollection changedItems)
         {
             if (changedItems == null)
                 throw new ArgumentNullException();
@@ -208,7 +208,7 @@ namespace ElveRo.PG5
         }
 
         public NotifyCollectionChangedAction Action { get; private set; }
-        public ICollection<object> NewItems { get; private set; }
-        public ICollection<object> OldItems { get; private set; }
+        public System.Collections.ICollection NewItems { get; private set; }
+        public System.Collections.ICollection OldItems { get; private set; }
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 using ElveRo.PG5.IniHandler;
 using ElveRo.PG5.XMLTools;
-using DCCGlobal = DCC_Global;
+using DCCGlobal = ElveRo.PG5.DeviceConfigurationConversion.DCC_Global;
 using System.Diagnostics;
 
 namespace ElveRo.PG5.DeviceConfigurationConversion
@@ -49,20 +49,6 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
             public int iPPPPort;
         }
 
-        public struct TCPIPParameters
-        {
-            public string sIPPGUPort;
-            public string sIPChannel;
-            public string sDHCP;
-            public string sIPSlot;
-            public string sIPNode;
-            public string sIPAddress;
-            public string sIPSubnetMask;
-            public string sIPGateway;
-            public string sIPClientFlags;
-            public string sIPServerFlags;
-        }
-
         /// <summary>
         /// Arrays hold one entry per Bluetooth channel; the two arrays are indexed together.
         /// </summary>
@@ -70,15 +56,6 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
         {
             public bool[] bBluetoothUsed;
             public int[] iBluetoothPort;
-        }
-
-        /// <summary>
-        /// Arrays hold one entry per MS/TP channel; the two arrays are indexed together.
-        /// </summary>
-        public class BACnetMSTPParameters
-        {
-            public bool[] bBACnetMSTPUsed;
-            public int[] iBACnetMSTPPort;
         }
 
         public struct SerialGatewayParameters
@@ -120,18 +97,6 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
             public string sFromStation;
             public string sToStation;
             public string sTimeout;
-        }
-
-        public class SBusEnergyParameters
-        {
-            public bool bEnabled;
-            public int iPort;
-        }
-
-        public class BACnetParameters
-        {
-            public bool bEnabled;
-            public string sLocation;
         }
 
         public static int GetSBUSPGUPort()

@@ -2,11 +2,9 @@ using System;
 using System.Diagnostics;
 using ElveRo.PG5.IniHandler;
 using ElveRo.PG5.XmlTemplateManager;
-using ElveRo.PG5.XmlTransformation;
 using ElveRo.PG5.XMLTools;
 using Color = System.Drawing.Color;
 using Point = System.Drawing.Point;
-using ElveRo.PG5.ApplicationLibrary;
 
 
 namespace ElveRo.PG5.DeviceConfigurationConversion

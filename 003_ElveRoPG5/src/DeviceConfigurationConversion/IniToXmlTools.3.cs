@@ -2,19 +2,11 @@ using System;
 using System.Diagnostics;
 
 using ElveRo.PG5.IniHandler;
-using ElveRo.PG5.Tools;
-using ElveRo.PG5.IniModuleInfo;
 using ElveRo.PG5.XmlTemplateManager;
 using ElveRo.PG5.XMLTools;
-using ElveRo.PG5.ValueConverters;
-using ElveRo.PG5.ChecksumCalculationFramework;
 
 namespace ElveRo.PG5.DeviceConfigurationConversion {
     public static partial class IniToXmlTools {
-        public static IniStructure iniConfig;
-        public static IniStructure pcdConfig;
-        public static LanverexObjectManager objectManager;
-
         /// <summary>
         /// PG5 V1.0.x function.
         /// Sets S-Bus and PGU parameters for PCD2.M170.

@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics;
-using ElveRo.PG5.DCC_Global;
+using static ElveRo.PG5.DeviceConfigurationConversion.DCC_Global;
 using ElveRo.PG5.IniHandler;
 using ElveRo.PG5.XMLTools;
 using ElveRo.PG5.XmlTemplateManager;

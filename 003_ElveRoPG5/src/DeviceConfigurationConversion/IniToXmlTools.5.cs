@@ -1,9 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.Windows.Forms;
-using DCC_Global;
+using static ElveRo.PG5.DeviceConfigurationConversion.DCC_Global;
 using ElveRo.PG5.IniHandler;
-using ElveRo.PG5.Tools;
 using ElveRo.PG5.XMLTools;
 using ElveRo.PG5.XmlTemplateManager;
 

@@ -2,7 +2,6 @@ using System;
 using ElveRo.PG5.IniHandler;
 using System.Diagnostics;
 using System.Threading;
-using ElveRo.PG5.AppTools;
 using ElveRo.PG5.XMLTools;
 using ElveRo.PG5.XmlTemplateManager;
 

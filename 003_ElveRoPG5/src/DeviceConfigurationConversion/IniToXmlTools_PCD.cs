@@ -2,10 +2,7 @@ using System.Diagnostics;
 using ElveRo.PG5.IniHandler;
 using ElveRo.PG5.XmlTemplateManager;
 using ElveRo.PG5.XMLTools;
-using ElveRo.PG5.DataConverter.Base;
 
-using XmlConfigurationFileFormat;
-using _2013_VersionConverterToDevConfig;
 
 namespace ElveRo.PG5.DeviceConfigurationConversion
 {

@@ -1,6 +1,5 @@
 using System;
 using ElveRo.PG5.SymbolDefinitionBuilder;
-using ElveRo.PG5.Misc;
 
 
 namespace ElveRo.PG5.IOMap

@@ -22,6 +22,10 @@ namespace ElveRo.PG5.SymbolDefinitionBuilder {
         Output,
         [Description("R")]
         Register,
+        [Description("T")]
+        Timer,
+        [Description("C")]
+        Counter,
         /// <summary>
         /// Constant, Text and DB use full words rather than single letters.
         /// </summary>

@@ -27,8 +27,7 @@ namespace ElveRo.PG5.XmlTemplateManager
         /// called again.
         /// </summary>
         private bool _bDeviceListUpdated = false;
-        public delegate bool UpdateControllerListDelegate();
-        public event UpdateControllerListDelegate UpdateControllerList;
+        public event ElveRo.PG5.XmlTemplateManager.UpdateControllerList UpdateControllerList;
 
         public ControllerTypeList()
         {
