@@ -1,7 +1,9 @@
 namespace Tests.WebCommUtils
 {
+    using System;
     using System.IO;
     using System.Net;
+    using System.Threading;
     using ElveRo.WebCommUtils.Comm.HttpClient;
     using Xunit;
 
@@ -16,6 +18,7 @@ namespace Tests.WebCommUtils
                 case "/chunked": return "HTTP/1.1 200 OK\r\nTransfer-Encoding: chunked\r\n\r\n5;x=1\r\nhello\r\n6\r\n world\r\n0\r\nX-Sum: 11\r\n\r\n";
                 case "/untilclose": return "HTTP/1.0 404 Not Found\r\nContent-Type: text/plain\r\n\r\nno such file";
                 case "/badstatus": return "HTTP/1.1 2x0 OK\r\n\r\n";
+                case "/slow": Thread.Sleep(1500); return "HTTP/1.1 200 OK\r\n\r\n";
                 default: return "HTTP/1.1 200 OK\r\nContent-Length: 10\r\n\r\nabc";
             }
         }
@@ -60,6 +63,10 @@ namespace Tests.WebCommUtils
                 var cut = Assert.Throws<HttpProtocolViolationException>(() => server.Get("/cut"));
                 Assert.Equal("200", cut.Response.StatusCode);
                 Assert.Equal("abc", Body(cut.Response));
+
+                var slow = server.Factory.CreateNewRequest(300);
+                slow.Uri = "/slow";
+                Assert.Throws<TimeoutException>(() => slow.GetResponse());
             }
         }
     }

@@ -18,7 +18,9 @@ namespace ElveRo.WebCommUtils.Comm.HttpClient
 
         public IHttpRequest CreateNewRequest(int timeout)
         {
-            return CreateNewRequest();
+            var r = CreateNewRequest();
+            r.Timeout = timeout;
+            return r;
         }
 
         public IHttpRequest CreateNewRequest()
