@@ -127,9 +127,19 @@ namespace ElveRo.PG5
       return GetAssembly( @object ).ReflectionOnly;
     }
 
+    /// <summary>
+    /// Mono does not implement Assembly.SecurityRuleSet; it is reported as None there.
+    /// </summary>
     public static System.Security.SecurityRuleSet SecurityRuleSet( object @object )
     {
-      return GetAssembly( @object ).SecurityRuleSet;
+      try
+      {
+        return GetAssembly( @object ).SecurityRuleSet;
+      }
+      catch ( NotImplementedException )
+      {
+        return System.Security.SecurityRuleSet.None;
+      }
     }
 
     /// <summary>

@@ -44,9 +44,10 @@ namespace ElveRo.PG5.Alarming
             // for writing.
             using (var s = new FileStream(_alarmingFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
-                // Encoding.Default is the system ANSI code page, so alarm names are decoded the
-                // same way the file was written on that machine.
-                using (var tr = new StreamReader(s, Encoding.Default))
+                // The file is written in the Windows ANSI code page. Encoding.Default is that code
+                // page on Windows but UTF-8 elsewhere, so there the western code page is named.
+                var ansi = Environment.OSVersion.Platform == PlatformID.Win32NT ? Encoding.Default : Encoding.GetEncoding(1252);
+                using (var tr = new StreamReader(s, ansi))
                 {
                     while (!tr.EndOfStream)
                     {

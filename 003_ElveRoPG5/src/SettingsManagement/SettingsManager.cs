@@ -200,7 +200,7 @@ namespace ElveRo.PG5.SettingsManagement
                 sAssemblyName = String.Empty;
                 return false;
             }
-            sSettingsFilePath = String.Format("{0}\\{1}.saiaopt", LanverexLib.GetUserLocalAppDataDir(), sAssemblyName);
+            sSettingsFilePath = Path.Combine(LanverexLib.GetUserLocalAppDataDir(), sAssemblyName + ".saiaopt");
             return true;
         }
 
