@@ -2,6 +2,7 @@ namespace Tests.WebCommUtils
 {
     using System;
     using System.Collections.Generic;
+    using System.IO;
     using System.Net;
     using System.Net.Sockets;
     using System.Text;
@@ -38,11 +39,20 @@ namespace Tests.WebCommUtils
 
         private void Serve()
         {
-            try
+            while (true)
             {
-                while (true)
+                TcpClient client;
+                try
                 {
-                    using (var client = listener.AcceptTcpClient())
+                    client = listener.AcceptTcpClient();
+                }
+                catch (Exception)
+                {
+                    return; // listener stopped
+                }
+                try
+                {
+                    using (client)
                     {
                         var stream = client.GetStream();
                         var head = new StringBuilder();
@@ -59,10 +69,13 @@ namespace Tests.WebCommUtils
                         client.Client.Shutdown(SocketShutdown.Send);
                     }
                 }
-            }
-            catch (SocketException)
-            {
-                // listener stopped
+                catch (IOException)
+                {
+                    // the client went away first (timed out)
+                }
+                catch (SocketException)
+                {
+                }
             }
         }
 
