@@ -18,8 +18,8 @@ namespace ElveRo.PG5
 	/// </summary>
 	public class TreeListView : ListView
 	{
-		protected SolidBrush backBrush;
-		protected SolidBrush foreBrush;
+		protected SolidBrush backBrush = new SolidBrush(SystemColors.Window); // set before the base constructor, which reads the colours under Mono
+		protected SolidBrush foreBrush = new SolidBrush(SystemColors.WindowText);
 		protected Pen gridPen;
 		protected Pen treePen;
 		protected SolidBrush selectionForeBrush;
@@ -2820,7 +2820,7 @@ namespace ElveRo.PG5
 			// 
 			// imageList1
 			// 
-			this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
+			this.imageList1.Images.AddStrip((System.Drawing.Image)(resources.GetObject("imageList1.ImageStrip")));
 			this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
 			this.imageList1.Images.SetKeyName(0, "Icon1.ico");
 			// 

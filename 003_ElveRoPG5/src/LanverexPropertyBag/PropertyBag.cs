@@ -209,6 +209,211 @@ namespace ElveRo.PG5.LanverexPropertyBag
 		}
 	}
 
+	/// <summary>
+	/// A named set of PropertySpec shown by a PropertyGrid as if they were the properties of one
+	/// object. Values go through the GetValue and SetValue events; texts, modal editing and error
+	/// messages are left to the host's handlers.
+	/// </summary>
+	public class PropertyBag : CustomTypeDescriptor
+	{
+		/// <summary>
+		/// The specs of a bag, found by index or by their Name.
+		/// </summary>
+		public class PropertySpecCollection : CollectionBase
+		{
+			public PropertySpec this[int index]
+			{
+				get { return (PropertySpec)List[index]; }
+				set { List[index] = value; }
+			}
+
+			public int Add(PropertySpec value)
+			{
+				return List.Add(value);
+			}
+
+			/// <summary>
+			/// Index of the first spec with this Name, -1 if there is none.
+			/// </summary>
+			public int IndexOf(string name)
+			{
+				int index = 0;
+				foreach (PropertySpec spec in List)
+				{
+					if (spec.Name == name)
+						return index;
+					index++;
+				}
+				return -1;
+			}
+
+			public void Remove(PropertySpec value)
+			{
+				List.Remove(value);
+			}
+		}
+
+		/// <summary>
+		/// Describes one spec of a bag to the grid; the grid row is named by the spec's Name.
+		/// </summary>
+		public class PropertySpecDescriptor : PropertyDescriptor
+		{
+			private PropertyBag bag;
+			private PropertySpec item;
+
+			public PropertySpecDescriptor(PropertySpec item, PropertyBag bag, string name, Attribute[] attrs)
+				: base(name, attrs)
+			{
+				this.bag = bag;
+				this.item = item;
+			}
+
+			public PropertyBag Bag
+			{
+				get { return bag; }
+			}
+
+			public PropertySpec PropertySpec
+			{
+				get { return item; }
+			}
+
+			public string[] StandardValues
+			{
+				get { return item.StandardValues; }
+			}
+
+			public override Type ComponentType
+			{
+				get { return item.GetType(); }
+			}
+
+			public override bool IsReadOnly
+			{
+				get { return Attributes.Matches(ReadOnlyAttribute.Yes); }
+			}
+
+			public override Type PropertyType
+			{
+				get { return Type.GetType(item.TypeName); }
+			}
+
+			public override bool CanResetValue(object component)
+			{
+				return false;
+			}
+
+			public override void ResetValue(object component)
+			{
+			}
+
+			/// <summary>
+			/// A value other than the spec's default is shown in bold.
+			/// </summary>
+			public override bool ShouldSerializeValue(object component)
+			{
+				return item.DefaultValue != null && !item.DefaultValue.Equals(GetValue(component));
+			}
+
+			public override object GetValue(object component)
+			{
+				PropertySpecEventArgs e = new PropertySpecEventArgs(item, item.Value);
+				bag.OnGetValue(e);
+				return e.Value;
+			}
+
+			public override void SetValue(object component, object value)
+			{
+				bag.OnSetValue(new PropertySpecEventArgs(item, value));
+			}
+		}
+
+		private string name;
+		private PropertySpecCollection properties = new PropertySpecCollection();
+
+		public GetStringDelegate GetStringHandler;
+		public ModalEditorDelegate ModalEditorHandler;
+		public ShowErrorDelegate ShowErrorHandler;
+
+		public event PropertySpecValueDelegate GetValue;
+		public event PropertySpecValueDelegate SetValue;
+
+		public PropertyBag(string name)
+		{
+			this.name = name;
+		}
+
+		public string Name
+		{
+			get { return name; }
+			set { name = value; }
+		}
+
+		public PropertySpecCollection Properties
+		{
+			get { return properties; }
+		}
+
+		protected virtual void OnGetValue(PropertySpecEventArgs e)
+		{
+			if (GetValue != null)
+				GetValue(this, e);
+		}
+
+		protected virtual void OnSetValue(PropertySpecEventArgs e)
+		{
+			if (SetValue != null)
+				SetValue(this, e);
+		}
+
+		#region CustomTypeDescriptor
+
+		/// <summary>
+		/// The bag's Name is what the grid shows for the selected object.
+		/// </summary>
+		public override string GetComponentName()
+		{
+			return name;
+		}
+
+		public override PropertyDescriptorCollection GetProperties()
+		{
+			return GetProperties(new Attribute[0]);
+		}
+
+		/// <summary>
+		/// One descriptor per spec, built as PropertyBagConverter builds them but on the spec
+		/// itself, so its StandardValues and IsEditable reach the converters.
+		/// </summary>
+		public override PropertyDescriptorCollection GetProperties(Attribute[] attributes)
+		{
+			ArrayList props = new ArrayList();
+			foreach (PropertySpec spec in properties)
+			{
+				ArrayList attrs = new ArrayList();
+				attrs.Add(new CategoryAttribute(spec.Category));
+				attrs.Add(new DisplayNameAttribute(spec.DisplayName));
+				attrs.Add(new DescriptionAttribute(spec.Description));
+				if (spec.EditorTypeName != null)
+					attrs.Add(new EditorAttribute(spec.EditorTypeName, typeof(System.Drawing.Design.UITypeEditor)));
+				if (spec.ConverterTypeName != null)
+					attrs.Add(new TypeConverterAttribute(spec.ConverterTypeName));
+				if (spec.Attributes != null)
+					attrs.AddRange(spec.Attributes);
+
+				props.Add(new PropertySpecDescriptor(spec, this, spec.Name, (Attribute[])attrs.ToArray(typeof(Attribute))));
+			}
+			return new PropertyDescriptorCollection((PropertyDescriptor[])props.ToArray(typeof(PropertyDescriptor)));
+		}
+
+		public override object GetPropertyOwner(PropertyDescriptor pd)
+		{
+			return this;
+		}
+
+		#endregion
+	}
+
 	public class PropertyTable : PropertyBag
 	{
 		/// <summary>

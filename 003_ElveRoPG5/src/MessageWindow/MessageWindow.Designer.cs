@@ -135,8 +135,8 @@ namespace ElveRo.PG5.MessageWindow {
 					MessageData md = lvi.Tag as MessageData;
 					if (md != null) {
 						if (
-							((md_toAdd.Context == MessageContext.NoContext) &&
-							(md.Context == MessageContext.NoContext) &&
+							((md_toAdd.Context == MessageContext.ItemContext) &&
+							(md.Context == MessageContext.ItemContext) &&
 							(md_toAdd.Item == md.Item))
 							||
 							((md_toAdd.Context == MessageContext.IDContext) &&
@@ -285,7 +285,7 @@ namespace ElveRo.PG5.MessageWindow {
 			// 
 			// imageList_MW
 			// 
-			this.imageList_MW.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList_MW.ImageStream")));
+			this.imageList_MW.Images.AddStrip((System.Drawing.Image)(resources.GetObject("imageList_MW.ImageStrip")));
 			this.imageList_MW.TransparentColor = System.Drawing.Color.White;
 			this.imageList_MW.Images.SetKeyName(0, "");
 			this.imageList_MW.Images.SetKeyName(1, "");

@@ -185,6 +185,17 @@ namespace ElveRo.PG5.XmlPropertyGrid
             }
         }
 
+        /// <summary>
+        /// The default as the grid shows it; a value that differs is shown in bold.
+        /// </summary>
+        public object DefaultObject
+        {
+            get
+            {
+                return defaultValue;
+            }
+        }
+
         public string DefaultValue
         {
             get

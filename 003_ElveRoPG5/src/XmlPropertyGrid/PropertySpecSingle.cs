@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Drawing.Design;
 using System.Diagnostics;
 
-using XPG_Global;
 
 namespace ElveRo.PG5.XmlPropertyGrid
 {

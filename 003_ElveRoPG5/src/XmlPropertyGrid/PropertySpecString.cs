@@ -6,7 +6,6 @@ using System.Drawing.Design;
 using System.Reflection;
 using System.Diagnostics;
 
-using XPG_Global;
 
 namespace ElveRo.PG5.XmlPropertyGrid
 {

@@ -5,7 +5,6 @@ using System.Drawing.Design;
 using System.Collections;
 using System.Diagnostics;
 
-using XPG_Global;
 
 namespace ElveRo.PG5.XmlPropertyGrid
 {

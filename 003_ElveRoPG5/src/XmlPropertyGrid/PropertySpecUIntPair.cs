@@ -6,7 +6,6 @@ using System.Drawing.Design;
 using System.Diagnostics;
 
 using ElveRo.PG5.CustomDataType;
-using XPG_Global;
 
 namespace ElveRo.PG5.XmlPropertyGrid
 {

@@ -13,7 +13,6 @@ using System.Globalization;
 
 using ElveRo.PG5.Messages;
 using ElveRo.PG5.HelpManagement;
-using ElveRo.PG5.ProjectManagement;
 using ElveRo.PG5.LanguageManagement;
 
 namespace ElveRo.PG5.XmlPropertyGrid
