@@ -15,6 +15,7 @@ using Xunit;
 
 namespace Tests.PG5Core
 {
+    [Collection("DevTool device root")]
     public class LibraryJobsTests
     {
         [Fact]
