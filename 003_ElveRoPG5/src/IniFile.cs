@@ -41,8 +41,8 @@ namespace ElveRo.PG5
     //
     int m_invalidLines;
     /// <summary>
-    /// Zero makes Read use Encoding.Default; any other value is passed to Encoding.GetEncoding, and
-    /// an unsupported page falls back to Encoding.Default.
+    /// Zero makes Read use the ANSI page (Windows-1252 where Encoding.Default is UTF-8); any other
+    /// value is passed to Encoding.GetEncoding, and an unsupported page falls back to Encoding.Default.
     /// </summary>
     int m_codePage = 0;					// non-zero values indicate our understanding of
                                         // the encoding of strings (0 -> ANSI/UTF8)
@@ -211,7 +211,7 @@ namespace ElveRo.PG5
 
       try
       {
-        Encoding enc = Encoding.Default;
+        Encoding enc = Encoding.Default.CodePage == 65001 ? Encoding.GetEncoding(1252) : Encoding.Default;
 
         if (m_codePage != 0)
         {

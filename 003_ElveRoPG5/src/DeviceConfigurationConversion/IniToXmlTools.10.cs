@@ -327,13 +327,13 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
                     break;
             }
             // Primary has priority.
-            s = pcdConfig.GetKeyValueString("Redundancy", "PrimaryIsPrio");
+            s = pcdConfig.GetValue("Redundancy", "PrimaryIsPrio");
             bResult &= DevTool.SetStringProperty("this", "this", "redundancy", "primaryhasprio", s);
-            s = pcdConfig.GetKeyValueString("Redundancy", "KeepAliveTimeout");
+            s = pcdConfig.GetValue("Redundancy", "KeepAliveTimeout");
             bResult &= DevTool.SetStringProperty("this", "this", "redundancy", "keepalivetimeout", s);
-            s = pcdConfig.GetKeyValueString("Redundancy", "DataSyncTime");
+            s = pcdConfig.GetValue("Redundancy", "DataSyncTime");
             bResult &= DevTool.SetStringProperty("this", "this", "redundancy", "datasynctime", s);
-            s = pcdConfig.GetKeyValueString("Redundancy", "TakeoverXOB");
+            s = pcdConfig.GetValue("Redundancy", "TakeoverXOB");
             // The INI key TakeoverXOB is stored under the XML name switchoverxob.
             bResult &= DevTool.SetStringProperty("this", "this", "redundancy", "switchoverxob", s);
             s = pcdConfig.GetValue("TcpIp_0", "Address");

@@ -49,7 +49,7 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
 			bool result = true;
 
 			// If the PCD Type has changed - set the REBUILD_ALL flag
-			if (sPCDType != iniConfig.GetKeyValueString("Pcd", "PcdType"))
+			if (sPCDType != iniConfig.GetValue("Pcd", "PcdType"))
 			{
 				result &= iniConfig.ModifyValue("MediaAssignment", "BuildAllRequired", "1", true);
 			}

@@ -1,6 +1,7 @@
 using System;
 using System.CodeDom.Compiler;
 using System.Diagnostics;
+using System.IO;
 using System.Reflection;
 using Microsoft.CSharp;
 
@@ -29,8 +30,8 @@ namespace ElveRo.PG5.ObjectScript
 			references = new string[]{ "System.dll", "System.Xml.dll", "System.Data.dll", "System.Windows.Forms.dll", "Sbuild52.dll", "TalbeNor.dll"};
 			// Application assemblies are referenced by full path, while framework ones are
 			// resolved by name.
-			references[ 4 ] = LanverexLib.GetLanverexPG5ApplicationDirectory() + @"\" + references[ 4 ];
-			references[ 5 ] = LanverexLib.GetLanverexPG5ApplicationDirectory() + @"\" + references[ 5 ];
+			references[ 4 ] = Path.Combine( LanverexLib.GetLanverexPG5ApplicationDirectory(), references[ 4 ] );
+			references[ 5 ] = Path.Combine( LanverexLib.GetLanverexPG5ApplicationDirectory(), references[ 5 ] );
 		}
 		#endregion
 
@@ -53,8 +54,7 @@ namespace ElveRo.PG5.ObjectScript
 			CompilerParameters objCp = new CompilerParameters();
 			objCp.GenerateInMemory = true;
 			objCp.TreatWarningsAsErrors = false;
-			// Warnings are reported but never fail the build, since only Errors.Count decides
-			// success.
+			// Warnings are reported but never fail the build, since only errors decide success.
 			objCp.WarningLevel = 4;
 			objCp.ReferencedAssemblies.AddRange( references );
 			
@@ -81,7 +81,7 @@ namespace ElveRo.PG5.ObjectScript
 			if ( objCr != null )
 			{
 				// Any error, even one among many, makes the result null.
-				if ( objCr.Errors.Count == 0 )
+				if ( !objCr.Errors.HasErrors )
 					return objCr.CompiledAssembly;		// This is a successful compilation.
 
 				// This compilation produced syntax errors and output all of them. Trace all of them.
@@ -89,6 +89,8 @@ namespace ElveRo.PG5.ObjectScript
 				foreach ( object objError in objCr.Errors )
 				{
 					CompilerError e = (CompilerError)objError;
+					if ( e.IsWarning )
+						continue;
 					// Check stops at the first error, while Compile traces every one of them.
 					if ( check )
 						throw new Exception( string.Format( String.Format( "Compilation error in '{0}': Line {1}, Col {2}, {3} : Error {4} - {5}",

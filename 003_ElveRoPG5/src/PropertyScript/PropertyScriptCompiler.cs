@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.CodeDom.Compiler;
+using System.IO;
 using System.Reflection;
 using System.Xml;
 
@@ -28,7 +29,7 @@ namespace ElveRo.PG5.PropertyScript
 			references = new string[] { "System.dll", "System.Xml.dll", "System.Data.dll", "System.Windows.Forms.dll", "TalbeNor.dll" };
 			// Only the last reference is made absolute, using the application directory; the
 			// framework assemblies stay bare names for the compiler to resolve.
-			references[4] = LanverexLib.GetLanverexPG5ApplicationDirectory() + "\\" + references[4];
+			references[4] = Path.Combine( LanverexLib.GetLanverexPG5ApplicationDirectory(), references[4] );
 		}
 
 		// PropertyScript Public interface ///////////////////////////////////
@@ -69,12 +70,12 @@ namespace ElveRo.PG5.PropertyScript
 			}
 			if ( cr != null )
 			{
-				// Any entry in Errors, warnings included, counts as failure here, even though
-				// TreatWarningsAsErrors is false.
-				if ( cr.Errors.Count == 0 ) return cr.CompiledAssembly;
+				// Warnings are skipped; any error makes the result null.
+				if ( !cr.Errors.HasErrors ) return cr.CompiledAssembly;
 
 				foreach ( CompilerError cErr in cr.Errors )
 				{
+					if ( cErr.IsWarning ) continue;
 					// In check mode only the first error is reported, because the throw leaves the
 					// loop.
 					if ( check ) throw new Exception( string.Format( "Compilation error in '{0}': Line {1}, Col {2}, {3} : Error {4} - {5}", Name, cErr.Line, cErr.Column, cErr.FileName, cErr.ErrorNumber, cErr.ErrorText ) );

@@ -932,10 +932,10 @@ public class LanverexObjectManager
             Trace.WriteLineIf(ObjectManagerSwitch.TraceError, string.Format("Error: Object '{0}' not defined .", objectName));
             return null;
         }
-        filePath = filePath.ToUpper(LanverexLib.CultureInfoGB);
+        string  fileKey = filePath.ToUpper(LanverexLib.CultureInfoGB);
 
         // check if file already loaded
-        Template  template = findTemplate(filePath);
+        Template  template = findTemplate(fileKey);
         if ( template == null )
         {
             // file not yet loaded, load it
@@ -953,7 +953,7 @@ public class LanverexObjectManager
                 return null;
             }
 
-            template.TemplateFilePath = filePath;
+            template.TemplateFilePath = fileKey;
         }
 
         // get content of the template
