@@ -42,7 +42,8 @@ namespace ElveRo.PG5
 
 		public static string GetLanverexPG5ApplicationDirectory()
 		{
-			return GetDirectorySetting("Application", Path.GetDirectoryName(typeof(LanverexLib).Assembly.Location));
+			// CodeBase is where the assembly was loaded from, also when a test host runs a shadow copy.
+			return GetDirectorySetting("Application", Path.GetDirectoryName(new Uri(typeof(LanverexLib).Assembly.CodeBase).LocalPath));
 		}
 
 		public static string GetLanverexPG5ProjectsDirectory()

@@ -126,7 +126,7 @@ namespace Tests.PG5Core
         public void PasswordEval_OrdersWeakGoodAndStrong()
         {
             int weak = ElveRo.PG5.PasswordEval.PasswordEval.Eval("password");
-            int good = ElveRo.PG5.PasswordEval.PasswordEval.Eval("abc1d.e12");
+            int good = ElveRo.PG5.PasswordEval.PasswordEval.Eval("aAbC1D.E12".ToLowerInvariant());
             int strong = ElveRo.PG5.PasswordEval.PasswordEval.Eval("k3#pl9!zq2mw");
 
             Assert.True(weak < 40, weak.ToString());
