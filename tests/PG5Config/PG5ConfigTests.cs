@@ -18,6 +18,7 @@ namespace Tests.PG5Config
     /// their run-time scripts. The template index goes to a temporary file; the template folder is
     /// changed only by the error-path tests, through LanverexLib's settings.
     /// </summary>
+    [Collection("DevTool device root")]
     public class PG5ConfigTests : IDisposable
     {
         const string sDevice = "pcd.device.pcd3m5540";
