@@ -309,41 +309,36 @@ namespace ElveRo.PG5.XmlPropertyGrid
 
 			string sPropertyDescription = xPropManager.GetPropertyDescriptionFromName(sPropertyName);
 
-			// Find property grid back end
-
-			FieldInfo infoGridView = property_Grid.GetType().GetField("gridView", BindingFlags.Instance | BindingFlags.NonPublic);
-
-			// The internal grid view is reached through the private gridView field. If the field
-			// cannot be found, infoGridView is null and this line throws before the null check
-			// below.
-			object objGridView = infoGridView.GetValue(property_Grid);
-			if (objGridView == null)
+			// The grid's items are reached from the selected one up to the root; the grid selects
+			// an item whenever an object is shown.
+			GridItem root = property_Grid.SelectedGridItem;
+			if (root == null)
 				return; // unable to select property
+			while (root.Parent != null)
+				root = root.Parent;
 
-			// Get all grid items
-
-			GridItemCollection allItems =(GridItemCollection) objGridView.GetType().InvokeMember("GetAllGridEntries",
-				 BindingFlags.Instance | 
-				 BindingFlags.NonPublic | 
-				 BindingFlags.InvokeMethod,
-				 null,
-				 objGridView,
-				 null);
-
-			if (allItems == null)
-				return; // unable to select property
-
-			foreach (GridItem item in allItems)
-			{		
-				// Is grid item the searched one?
-				if (item.Label == sPropertyDescription)
-				{
-					// Set selected item
-					property_Grid.SelectedGridItem = item;
-					return; // to get out of the loop
-				}
-			}
+			GridItem item = FindGridItem(root.GridItems, sPropertyDescription);
+			if (item != null)
+				property_Grid.SelectedGridItem = item;
 		}
+
+		/// <summary>
+		/// First item with this label, categories before their properties.
+		/// </summary>
+		private static GridItem FindGridItem(GridItemCollection items, string sLabel)
+		{
+			foreach (GridItem item in items)
+			{
+				// Is grid item the searched one?
+				if (item.Label == sLabel)
+					return item;
+				GridItem found = FindGridItem(item.GridItems, sLabel);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
 		public int SplitterPositionPercentage
 		{
 			// Integer arithmetic truncates, e.g. 38 percent of a grid 264 wide moves the splitter
@@ -364,6 +359,8 @@ namespace ElveRo.PG5.XmlPropertyGrid
 		{
 			get
 			{
+				if (MonoGridView != null)
+					return (int)MonoGridView.GetType().GetProperty("SplitterLocation", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(MonoGridView, null);
 				if (_gridView == null) 
 				{
 					// Get the field
@@ -395,6 +392,11 @@ namespace ElveRo.PG5.XmlPropertyGrid
 
 			set
 			{
+				if (MonoGridView != null)
+				{
+					MonoGridView.GetType().GetProperty("SplitterPercent", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(MonoGridView, (double)value / MonoGridView.Width, null);
+					return;
+				}
 				if (_gridView == null) 
 				{
 					// Get the field
@@ -419,6 +421,19 @@ namespace ElveRo.PG5.XmlPropertyGrid
 				}
 
 				_methodMoveSplitterTo.Invoke(_gridView, new object[]{value});			
+			}
+		}
+
+		/// <summary>
+		/// Mono's grid has no gridView field: its view, in property_grid_view, keeps the splitter
+		/// as a share of its width. Null on the Windows grid.
+		/// </summary>
+		private Control MonoGridView
+		{
+			get
+			{
+				FieldInfo fi = typeof(PropertyGrid).GetField("property_grid_view", BindingFlags.Instance | BindingFlags.NonPublic);
+				return (fi == null) ? null : (Control)fi.GetValue(property_Grid);
 			}
 		}
 

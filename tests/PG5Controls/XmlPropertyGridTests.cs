@@ -1,0 +1,150 @@
+using System;
+using System.ComponentModel;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml;
+using ElveRo.PG5.Messages;
+using ElveRo.PG5.XmlPropertyGrid;
+using Xunit;
+
+namespace Tests.PG5Controls
+{
+    // The property converters keep their limits in static fields: these tests do not run at the same time.
+    [Collection("XmlPropertyGrid")]
+    public class XmlPropertyGridTests : IDisposable
+    {
+        private const string PropertyList =
+            "<PropertyList><Category name='general'><Desc>General</Desc>" +
+            "<Item name='count' type='int'><Desc>Count</Desc><Default>1</Default><Value>3</Value><Range min='0' max='10'/></Item>" +
+            "<Item name='size' type='uint'><Desc>Size</Desc><Default>0</Default><Value>5</Value><Range min='0' max='100'/></Item>" +
+            "<Item name='label' type='text'><Desc>Label</Desc><Default>A</Default><Value>Motor</Value><Length min='1' max='8'/></Item>" +
+            "<Item name='mode' type='stringlist'><Desc>Mode</Desc><Default>0</Default><Value>0</Value>" +
+            "<StringList><StringItem value='0'>Off</StringItem><StringItem value='1'>On</StringItem></StringList></Item>" +
+            "<Item name='ip' type='ipaddress'><Desc>IP</Desc><Default>192.168.0.1</Default><Value>192.168.0.1</Value></Item>" +
+            "<Item name='pwd' type='" + XPG_Global.sTYPE_PASSWORD + "'><Desc>Password</Desc><Default>00000000</Default><Value>00000000</Value></Item>" +
+            "<Item name='pair' type='uintpair'><Desc>Pair</Desc><Default>0,0</Default><Value>1,2</Value></Item>" +
+            "<Item name='newer' type='int' minfwacc='2.0'><Desc>Newer</Desc><Default>0</Default><Value>4</Value></Item>" +
+            "</Category></PropertyList>";
+
+        private readonly Form form = new Form();
+        private readonly XmlPropertyGrid grid = new XmlPropertyGrid();
+        private readonly XmlDocument doc = new XmlDocument();
+        private XmlElement shown;
+
+        public XmlPropertyGridTests()
+        {
+            form.Controls.Add(grid);
+            form.Show();
+            doc.LoadXml(PropertyList);
+            shown = doc.DocumentElement;
+            grid.PropertyValueChanged += (s, e) => shown = e.Properties;
+            grid.SetProperties("Module", shown);
+        }
+
+        public void Dispose()
+        {
+            form.Dispose();
+        }
+
+        private string Value(string name)
+        {
+            return shown.SelectSingleNode("//Item[@name='" + name + "']/Value").InnerText;
+        }
+
+        // Selects the row as the user does, and types text into it.
+        private PropertyDescriptor Select(string name)
+        {
+            grid.SelectPropertyGridItem(name);
+            PropertyDescriptor descriptor = grid.property_Grid.SelectedGridItem.PropertyDescriptor;
+            descriptor.GetValue(grid.property_Grid.SelectedObject);
+            return descriptor;
+        }
+
+        private void Type(string name, string text)
+        {
+            PropertyDescriptor descriptor = Select(name);
+            descriptor.SetValue(grid.property_Grid.SelectedObject, descriptor.Converter.ConvertFrom(text));
+        }
+
+        [Fact]
+        public void Edit_IsWrittenIntoTheValue_OutOfRangeRefused_UndoRedo()
+        {
+            Assert.Equal("Count", Select("count").Name);
+            Assert.ThrowsAny<Exception>(() => Type("count", "11"));
+
+            Type("count", "7");
+            Assert.Equal("7", Value("count"));
+            Assert.True(grid.CanUndo);
+
+            grid.Undo();
+            Assert.Equal("3", Value("count"));
+            grid.Redo();
+            Assert.Equal("7", Value("count"));
+        }
+
+        [Fact]
+        public void TypedItems_AreWrittenInTheirXmlForm()
+        {
+            Type("mode", "On");
+            Type("pair", "3,4");
+            Type("ip", "10.0.0.2");
+            Type("pwd", "ABC1");
+            Type("label", "Pump");
+
+            Assert.Equal("1", Value("mode"));
+            Assert.Equal("3, 4", Value("pair"));
+            Assert.Equal("10.0.0.2", Value("ip"));
+            Assert.Equal(ElveRo.PG5.WelriLia.PasswordToUInt32("ABC1").ToString("X8"), Value("pwd"));
+            Assert.Equal("Pump", Value("label"));
+            Assert.ThrowsAny<Exception>(() => Type("label", "TooLongText"));
+            Assert.ThrowsAny<Exception>(() => Type("ip", "300.1.1.1"));
+            Assert.ThrowsAny<Exception>(() => Type("pwd", "abc"));
+        }
+
+        [Fact]
+        public void SetDefault_FromTheContextMenu()
+        {
+            Type("count", "9");
+            Select("count");
+
+            grid.property_Grid.ContextMenu.MenuItems[0].PerformClick();
+
+            Assert.Equal("1", Value("count"));
+        }
+
+        [Fact]
+        public void ItemBeyondTheFirmware_IsReadOnlyWithTheReason()
+        {
+            PropertyDescriptor newer = Select("newer");
+
+            Assert.True(newer.IsReadOnly);
+            Assert.Equal("Need Firmware >= V2.0", newer.GetValue(grid.property_Grid.SelectedObject));
+            Assert.False(Select("count").IsReadOnly);
+        }
+
+        [Fact]
+        public void ValidationScript_ReportsItsMessagesWhenTheGridIsLeft()
+        {
+            XmlElement script = doc.CreateElement("PropertyValidationScript");
+            script.InnerText = "if (PropTool.GetPropertyValueString(\"count\") == \"3\") messageList.AddMessage(\"ER_0001\", sItem, sItemLocation);";
+            doc.DocumentElement.AppendChild(script);
+            grid.SetProperties("Module", doc.DocumentElement);
+            MessageList reported = null;
+            grid.ValidationErrorHandler += (s, e) => reported = e.Messages;
+
+            typeof(Control).GetMethod("OnValidating", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(grid, new object[] { new CancelEventArgs() });
+
+            Assert.Equal("ER_0001", ((MessageData)reported.Messages[0]).MessageIDString);
+        }
+
+        [Fact]
+        public void SplitterPosition_FollowsThePercentage()
+        {
+            grid.Width = 400;
+            grid.SplitterPositionPercentage = 30;
+
+            Assert.InRange(grid.SplitterPositionPercentage, 29, 31);
+        }
+    }
+}
