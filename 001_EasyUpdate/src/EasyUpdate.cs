@@ -5,6 +5,7 @@ using ElveRo;
 using Ionic.Zip;
 using Ionic.Crc;
 using ElveRo.WebCommUtils;
+using ElveRo.WebCommUtils.Comm.HttpClient;
 using ElveRo.WebCommUtils.Maintenance;
 using ElveRo.WebCommUtils.Logging;
 using System.Runtime.InteropServices;
@@ -150,7 +151,10 @@ namespace EasyUpdate
         if (this.m_autorun)
         {
           log.Info("Start in auto mode");
-          DoInstall();
+          Program.ErrorCode = DoInstall();
+          // Errors found before the installer starts end the run here; otherwise OnUpdateDone does.
+          if (this.m_param == null)
+            this.m_context.Post(x => Close(), null);
         }
       }
     }
@@ -340,7 +344,8 @@ namespace EasyUpdate
           IPAddress[] ipAdr = null;
           try
           {
-            ipAdr = Dns.GetHostAddresses(this.tbIpAddr.Text);
+            // A blank host is no address (as in UpdateBtnStart), although Dns would give the local one.
+            ipAdr = string.IsNullOrWhiteSpace(this.tbIpAddr.Text) ? null : Dns.GetHostAddresses(this.tbIpAddr.Text);
             m_ipAddress = ipAdr[0];
             log.InfoFormat("Ip address = {0} for host {1}", m_ipAddress, this.tbIpAddr.Text);
           }
@@ -357,8 +362,8 @@ namespace EasyUpdate
             return Program.ErrorCodes.BadIp;
           }
         }
-        // The device is reached over HTTP on port 80.
-        m_requestFactory = new TcpRequestFactory(m_ipAddress, 80);
+        // The device is reached over HTTP on port 80, unless -port gives another one.
+        m_requestFactory = new TcpRequestFactory(m_ipAddress, int.Parse(Program.ProgramParameters.GetOption("port") ?? "80"));
       }
 
       ZipFile zip = null;
@@ -418,6 +423,8 @@ namespace EasyUpdate
 
       // The installer state is static, so it is reset before every new package install.
       UpdateInstaller.State = InstallState.None; // We're at the start
+      // A new package gets new parameters in DoUpdate.
+      this.maintanableDevice = null;
 
       return DoUpdate();
     }
@@ -502,7 +509,7 @@ namespace EasyUpdate
               this.m_param.RetryCont++;
               res = DialogResult.OK;
             }
-            else if (this.m_param.RetryCont < 3)
+            else if (this.m_param.RetryCont < 3 && !m_silent)
             {
               this.m_param.RetryCont++;
               MessageBox.Show(message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -552,7 +559,8 @@ namespace EasyUpdate
             MessageBoxIcon icon = MessageBoxIcon.Information;
             if (status == CompletionType.Error)
               icon = MessageBoxIcon.Error;
-            MessageBox.Show(this, message, "Easy Update", MessageBoxButtons.OK, icon);
+            if (!m_silent)
+              MessageBox.Show(this, message, "Easy Update", MessageBoxButtons.OK, icon);
           }, null);
 
           if (m_autorun)
@@ -756,6 +764,10 @@ namespace EasyUpdate
       const int MF_SEPARATOR = 0x0800;
       // These IDs must match the cases handled in WndProc.
       const int ABOUTID = 1234, LOGID = 1235;
+
+      // The system menu is a Windows API; elsewhere (Mono) the calls would throw inside Load.
+      if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+        return;
 
       int hSysMenu = GetSystemMenu(this.Handle.ToInt32(), 0);
       AppendMenu(hSysMenu, MF_SEPARATOR | MF_USECHECKBITMAPS, 0, null);

@@ -151,7 +151,7 @@ namespace EasyUpdate
         internal static SecureString mkPswd()
         {
             SecureString retval = new SecureString() ;
-            string tmp = EasyUpdate.Resources.Resource1.string1;
+            string tmp = global::EasyUpdate.Resources.Resource1.string1;
             for (int i = 0; i < tmp.Length; i++)
             {
                 char q = tmp[i];
@@ -174,6 +174,8 @@ namespace EasyUpdate
             Opt.Destination = MyIni.GetString("Destination");
             Opt.Filename = MyIni.GetString("Filename");
             Opt.Port = MyIni.GetString("Port");
+            // The wizard writes "HTTP" for what the connection box calls "TCP/IP".
+            if (Opt.Port == "HTTP") Opt.Port = "TCP/IP";
             Opt.IpAddress = MyIni.GetString("IpAddress");
 
 
