@@ -13,7 +13,7 @@ namespace Tests.PG5Controls
     [Collection("XmlPropertyGrid")]
     public class XmlPropertyGridTests : IDisposable
     {
-        private const string PropertyList =
+        internal const string PropertyList =
             "<PropertyList><Category name='general'><Desc>General</Desc>" +
             "<Item name='count' type='int'><Desc>Count</Desc><Default>1</Default><Value>3</Value><Range min='0' max='10'/></Item>" +
             "<Item name='size' type='uint'><Desc>Size</Desc><Default>0</Default><Value>5</Value><Range min='0' max='100'/></Item>" +
