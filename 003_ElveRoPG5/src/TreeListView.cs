@@ -2409,7 +2409,7 @@ namespace ElveRo.PG5
 							mouseX -= 4;
 						Point p = new Point(mouseX - rect.X, 0);
 						if ((int)size.Width > p.X)
-							iSelectionStart = edTextBox.GetCharIndexFromPosition(p);
+							iSelectionStart = Math.Max(0, edTextBox.GetCharIndexFromPosition(p)); // Mono gives -1 left of the text
 					}
 					edTextBox.Select(iSelectionStart, 0);
 					edControl = edTextBox;

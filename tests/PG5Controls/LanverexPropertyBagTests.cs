@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Tests.PG5Controls
 {
+    [Collection("WinForms")]
     public class LanverexPropertyBagTests
     {
         private static ITypeDescriptorContext Row(PropertyGrid grid, string label)

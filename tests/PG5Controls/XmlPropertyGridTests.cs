@@ -9,8 +9,8 @@ using Xunit;
 
 namespace Tests.PG5Controls
 {
-    // The property converters keep their limits in static fields: these tests do not run at the same time.
-    [Collection("XmlPropertyGrid")]
+    // Mono's WinForms is not safe for controls made on several threads at once: the tests with controls run one by one.
+    [Collection("WinForms")]
     public class XmlPropertyGridTests : IDisposable
     {
         internal const string PropertyList =

@@ -1,0 +1,87 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using ElveRo.PG5;
+using Xunit;
+
+namespace Tests.PG5Controls
+{
+    [Collection("WinForms")]
+    public class TreeViewsTests
+    {
+        private static TreeListView NewList(Form form)
+        {
+            TreeListView list = new TreeListView { Name = "PartsListTest" };
+            list.Columns.Add("", 20);
+            list.Columns.Add("Name", 100);
+            list.Columns.Add("Value", 80);
+            form.Controls.Add(list);
+            return list;
+        }
+
+        [Fact]
+        public void TreeListView_ExpandsCollapsesEditsAndKeepsColumnWidths()
+        {
+            LanverexLib.WriteSettingsString(Path.GetFileNameWithoutExtension(Application.ExecutablePath), "Columns", "PartsListTest", "");
+            using (Form form = new Form())
+            {
+                TreeListView list = NewList(form);
+                form.Show();
+                TreeListView.Node motor = list.Nodes.Add("Motor");
+                motor.Cells.Add("3");
+                motor.AddChildNode("Speed").Cells.Add("50");
+                motor.AddChildNode("Load").Cells.Add("7");
+                Assert.Single(list.Items);
+
+                list.ExpandAll();
+                Assert.Equal(new[] { "Motor", "Speed", "Load" }, new[] { 0, 1, 2 }.Select(i => ((TreeListView.Node)list.Items[i].Tag).Text));
+                motor.Expanded = false;
+                Assert.Single(list.Items);
+
+                string status = null;
+                list.StatusBarMessageMethod = (message, error) => status = message;
+                motor.Editor = TreeListView.Editor.TextBox;
+                motor.ValidateMethod = (ref object value, object tag, int index, bool modified) => (string)value == "" ? "Name missing" : null;
+                list.Items[0].Focused = true;
+                list.BeginEditing(null, 0);
+                list.GetEditControl().Text = "Pump";
+                Assert.True(list.EndEditing(true));
+                Assert.Equal("Pump", motor.Text);
+                list.BeginEditing("", -1);
+                Assert.False(list.EndEditing(true));
+                Assert.Equal("Name missing", status);
+
+                list.Columns[2].Width = 140;
+            }
+            using (Form form = new Form())
+            {
+                TreeListView list = NewList(form);
+                form.Show();
+                list.Nodes.Add("Motor");
+                Assert.Equal(140, list.Columns[2].Width);
+            }
+        }
+
+        [Fact]
+        public void CheckboxTreeView_CheckingANodeChecksItsSubtree()
+        {
+            using (Form form = new Form())
+            {
+                CheckboxTreeView tree = new CheckboxTreeView();
+                form.Controls.Add(tree);
+                form.Show();
+                TreeNode io = tree.Nodes.Add("IO");
+                TreeNode slot = io.Nodes.Add("Slot 0");
+                TreeNode channel = slot.Nodes.Add("Channel 1");
+
+                io.Checked = true;
+                Assert.True(slot.Checked && channel.Checked);
+
+                io.Checked = false;
+                Assert.False(slot.Checked || channel.Checked);
+                channel.Checked = true;
+                Assert.False(channel.Checked);
+            }
+        }
+    }
+}
