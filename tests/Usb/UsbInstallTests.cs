@@ -8,7 +8,7 @@ namespace Tests.Usb
     using Ionic.Zip;
     using PcdStandIn;
     using Xunit;
-    using ErrorCodes = EasyUpdate.Program.ErrorCodes;
+    using ErrorCodes = global::EasyUpdate.Program.ErrorCodes;
 
     /// <summary>
     /// EasyUpdate.exe package -a -usb, run as the program, over the USB device stand-in (LanverexUsbWrapper) that
