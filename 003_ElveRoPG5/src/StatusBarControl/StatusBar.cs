@@ -189,13 +189,16 @@ public class StatusBar : System.Windows.Forms.StatusBar {
      * texts of the corresponding panels.
      */
     protected void OnIdle( object sender, EventArgs e ) {
-        // Checks the toggle status of the caps lock button
-        bool capsLockStatus = ((ushort)GetKeyState(0x14) & 0xffff & 0x0001)!=0;
-        // 0x90 is the virtual key code for Num Lock and 0x2D is Insert. Bit 0 of GetKeyState is
-        // the toggle state, not whether the key is held down. The cast to ushort keeps a negative
-        // short (key down) from affecting the test.
-        bool numLockStatus = ((ushort)GetKeyState(0x90) & 0xffff & 0x0001)!=0;
-        bool insertStatus = ((ushort)GetKeyState(0x2D) & 0xffff & 0x0001)!=0;
+        // IsKeyLocked gives the toggle state of the keys where the platform keeps it (user32
+        // GetKeyState on Windows); Mono keeps none for Insert, whose panel then stays blank.
+        bool capsLockStatus = IsKeyLocked(Keys.CapsLock);
+        bool numLockStatus = IsKeyLocked(Keys.NumLock);
+        bool? insertStatus = null;
+        try {
+            insertStatus = IsKeyLocked(Keys.Insert);
+        }
+        catch (NotSupportedException) {
+        }
 
         // Application.Idle is subscribed inside the constructor chain. The null checks guard any
         // idle event that arrives before the panels exist.
@@ -206,10 +209,10 @@ public class StatusBar : System.Windows.Forms.StatusBar {
         if( numLockPanel != null ) {
             numLockPanel.Text = numLockStatus ? panelTexts[1] : "";
         }
-        if( insertPanel != null ) {
+        if( insertPanel != null && insertStatus.HasValue ) {
             // Insert always shows a label: "INS" when toggled on and "OVR" otherwise. The order of
             // panelTexts is part of this contract.
-            insertPanel.Text = insertStatus ? panelTexts[2] : panelTexts[3];
+            insertPanel.Text = insertStatus.Value ? panelTexts[2] : panelTexts[3];
         }
     }
 
