@@ -32,9 +32,11 @@ namespace PcdStandIn
             { "CFG-FTPServer,FTPStart", "0" },
             { "CFG-HttpDirect,Enable", "0" },
             { "SYS-Cpu,SerialNumber", "1A2B3C4D" },
-            { "CFG-PCDAuth,Salt", "5F3759DF" },
-            { "SYS-PCDAuth,Time", DateTime.UtcNow.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture) },
         };
+
+        // Salt and time of the service-key login; the tags exist only on a controller with a service key.
+        private readonly string salt = "5F3759DF";
+        private readonly string time = DateTime.UtcNow.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture);
 
         private TcpListener listener;
         private string restoreTag;
@@ -180,10 +182,10 @@ namespace PcdStandIn
             ServiceKeyAuth auth = null;
             if (ServiceKey != null)
             {
-                auth = new ServiceKeyAuth(ServiceKey, values["SYS-Cpu,SerialNumber"], values["CFG-PCDAuth,Salt"], values["SYS-PCDAuth,Time"]);
+                auth = new ServiceKeyAuth(ServiceKey, values["SYS-Cpu,SerialNumber"], salt, time);
                 if (path == "/cgi-bin/getValues.exe" && query == "SYS-Cpu,SerialNumber&CFG-PCDAuth,Salt&SYS-PCDAuth,Time")
                 {
-                    return Text(GetValues(query));
+                    return Text(values["SYS-Cpu,SerialNumber"] + "&" + salt + "&" + time);
                 }
             }
             var password = auth != null ? auth.Password : WebPassword;
