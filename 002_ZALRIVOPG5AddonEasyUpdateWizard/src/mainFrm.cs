@@ -37,7 +37,14 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
             _wizardManager = new WizardManager( _languageManager );
 
             //parse command line 
-            _wizardManager.ParseCommandLine(args);
+            try
+            {
+                _wizardManager.ParseCommandLine(args);
+            }
+            catch (DeviceException ex)
+            {
+                displayError(txPG5Device, ex);
+            }
 
             _helpMan.Language = this._languageManager.CurrentLanguage;
            

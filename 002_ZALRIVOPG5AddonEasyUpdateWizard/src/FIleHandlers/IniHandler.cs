@@ -48,7 +48,7 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard.FIleHandlers
                 // The key pattern is formatted with the index, e.g. Filename{0} and 2 give
                 // Filename2.
                 var pair = section[string.Format(_inifields[field].Item2 ,index)];
-                return pair.GetValue().Text;
+                return pair != null ? pair.GetValue().Text : null;
             }
 
             return null;
