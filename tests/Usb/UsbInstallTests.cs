@@ -3,10 +3,9 @@ namespace Tests.Usb
     using System;
     using System.Diagnostics;
     using System.IO;
-    using System.Linq;
     using ElveRo.WebCommUtils.Comm.UsbDriver;
-    using Ionic.Zip;
     using PcdStandIn;
+    using Tests.EasyUpdate;
     using Xunit;
     using ErrorCodes = global::EasyUpdate.Program.ErrorCodes;
 
@@ -17,19 +16,12 @@ namespace Tests.Usb
     public class UsbInstallTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-        private readonly byte[] program = Enumerable.Range(0, 3000).Select(i => (byte)(i * 7)).ToArray();
         private readonly PcdServer pcd;
 
         public UsbInstallTests()
         {
             pcd = new PcdServer(Path.Combine(dir, "pcd"));
             pcd.Start(0);
-            using (var zip = new ZipFile())
-            {
-                zip.AddEntry("EasyUpdate.ini", "[EasyUpdate]\r\nPort=USB\r\nDestination=/M1:/PCD_BACKUP\r\n");
-                zip.AddEntry("prog.sprg", program);
-                zip.Save(Path.Combine(dir, "package.zip"));
-            }
         }
 
         public void Dispose()
@@ -40,8 +32,9 @@ namespace Tests.Usb
 
         private ErrorCodes InstallOverUsb(string usbDevices)
         {
+            var package = Packages.Write(Path.Combine(dir, "p.saiaupd"));
             var start = new ProcessStartInfo("mono",
-                "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EasyUpdate.exe") + "\" \"" + Path.Combine(dir, "package.zip") + "\" -a -usb")
+                "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EasyUpdate.exe") + "\" \"" + package + "\" -a -usb")
             {
                 UseShellExecute = false
             };
@@ -57,7 +50,7 @@ namespace Tests.Usb
         public void InstallsThroughTheOneUsbDevice()
         {
             Assert.Equal(ErrorCodes.Ok, InstallOverUsb("127.0.0.1:" + pcd.Port));
-            Assert.Equal(program, File.ReadAllBytes(Path.Combine(dir, "pcd", "M1", "PCD_BACKUP", "prog.sprg")));
+            Assert.Equal(Packages.Program, File.ReadAllBytes(Packages.Uploaded(Path.Combine(dir, "pcd"))));
         }
 
         [Fact]
