@@ -129,7 +129,7 @@ namespace ElveRo.PG5.ModemDialogs
 		protected bool WritePcdModemFile(string modemFilePath)
 		{
 			// fix for r/o file
-			if ((File.GetAttributes(modemFilePath) & FileAttributes.ReadOnly)!=0)
+			if (File.Exists(modemFilePath) && (File.GetAttributes(modemFilePath) & FileAttributes.ReadOnly)!=0)
 			{
 				// file is read-only. It's probably part of the protected host image
 				// don't change.
