@@ -36,7 +36,7 @@ namespace ElveRo.PG5.MessageWindow {
 		#endregion
 		#region Doubleclick
 		private void listview_MsgWnd_DoubleClick(object sender, EventArgs e) {
-			if (MWMessageSelected != null) {
+			if ((MWMessageSelected != null) && (listview_MsgWnd.SelectedItems.Count != 0)) {
 				MWMessageSelected(this, new MessageSelectionEventArgs((MessageData)listview_MsgWnd.SelectedItems[0].Tag));
 			}
 		}
@@ -192,6 +192,7 @@ namespace ElveRo.PG5.MessageWindow {
 			//for auto resizing added the message width parameter
 
 			if (this.listview_MsgWnd != null) {
+				this.listview_MsgWnd.Visible = false;
 				this.listview_MsgWnd.KeyPress -= new System.Windows.Forms.KeyPressEventHandler(this.listview_MsgWnd_KeyPress);
 				this.listview_MsgWnd.Layout -= new System.Windows.Forms.LayoutEventHandler(this.listview_MsgWnd_Layout);
 				this.listview_MsgWnd.DoubleClick -= new System.EventHandler(this.listview_MsgWnd_DoubleClick);
