@@ -49,11 +49,11 @@ namespace Tests.PG5Controls
         }
 
         /// <summary>
-        /// The form the user faces, if it is a T: the last one opened and not yet closed.
+        /// The form the user faces, if it is a T: the last one opened and still shown.
         /// </summary>
         public static T Open<T>() where T : Form
         {
-            return Application.OpenForms.Cast<Form>().LastOrDefault() as T;
+            return Application.OpenForms.Cast<Form>().LastOrDefault(form => form.Visible) as T;
         }
 
         public static T Field<T>(object owner, string name)

@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.Reflection;
+using System.Windows.Forms;
+using ElveRo.PG5.Printing;
+using Xunit;
+using PrintDocument = ElveRo.PG5.Printing.PrintDocument;
+
+namespace Tests.PG5Controls
+{
+    [Collection("WinForms")]
+    public class PrintingTests
+    {
+        private class PartsDocument : PrintDocument
+        {
+            public override void SetupBody()
+            {
+                Font font = new Font("Courier New", 10f);
+                PrintElement text = new PrintElement();
+                text.AddText(string.Join(" ", new string[600]).Replace(" ", "Motor pump probe "), font);
+                text.AddHorizontalRule();
+                text.AddBlankLine(font);
+                PrintElementTable table = new PrintElementTable();
+                PrimitiveRow row = new PrimitiveRow(font, new List<PrimitiveCell> { new PrimitiveCell("Motor", 0.5f), new PrimitiveCell("R 100", 0.5f) });
+                row.Border = new PrintElementTable.Border(Color.Black, 1f);
+                table.AddPrimitive(row);
+                BodyElements = new List<PrintElement> { text, table };
+            }
+        }
+
+        private class Manager : PrintManager<PartsDocument, SpecificPrintSettings, CustomPageSetupDialog<SpecificPrintSettings>>
+        {
+            public Manager() : base(new PartsDocument(), "PG5ControlsTest")
+            {
+            }
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        private static Func<bool> Preview(Func<CoolPrintPreviewDialog, bool> step)
+        {
+            return () =>
+            {
+                CoolPrintPreviewDialog preview = DialogDriver.Open<CoolPrintPreviewDialog>();
+                return preview != null && Field<int>(preview, "pageCount") > 0 && step(preview);
+            };
+        }
+
+        private static Func<bool> Setup(Action<CustomPageSetupDialog<SpecificPrintSettings>> step)
+        {
+            return () =>
+            {
+                CustomPageSetupDialog<SpecificPrintSettings> setup = DialogDriver.Open<CustomPageSetupDialog<SpecificPrintSettings>>();
+                if (setup == null)
+                    return false;
+                step(setup);
+                return true;
+            };
+        }
+
+        [Fact]
+        public void Preview_PagesThroughTheDocument_PageSetupIsStoredAndReadBack()
+        {
+            Assert.True(new Manager().PrinterInstalled(false), "a printer (CUPS PDF printer) is needed");
+            string pages = null;
+            using (Form parent = new Form())
+            using (new DialogDriver(
+                Preview(preview => { Field<ToolStripButton>(preview, "buttonNext").PerformClick(); return true; }),
+                Preview(preview => { pages = Field<ToolStripLabel>(preview, "labelPage").Text; return true; }),
+                Preview(preview => { Field<ToolStripButton>(preview, "buttonPageSetup").PerformClick(); return true; }),
+                Setup(setup =>
+                {
+                    Field<RadioButton>(setup, "radioLandscape").Checked = true;
+                    HeaderFooterConfiguration header = setup.HeaderConfiguration;
+                    typeof(HeaderFooterConfiguration).GetField("TextLeft", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(header, "Page %P");
+                    setup.HeaderConfiguration = header;
+                    Field<Button>(setup, "buttonOK").PerformClick();
+                }),
+                Preview(preview => { preview.Close(); return true; })))
+            {
+                new Manager().ShowPrintPreview(parent);
+            }
+            Assert.StartsWith("2 / ", pages);
+            Assert.True(int.Parse(pages.Substring(4)) >= 2);
+
+            Manager again = new Manager();
+            Assert.True(again.Document.DefaultPageSettings.Landscape);
+            string headerLeft = null;
+            using (new DialogDriver(Setup(setup =>
+            {
+                headerLeft = (string)typeof(HeaderFooterConfiguration).GetField("TextLeft", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(setup.HeaderConfiguration);
+                Field<Button>(setup, "buttonCancel").PerformClick();
+            })))
+            {
+                Assert.Equal(DialogResult.Cancel, again.ShowPrintSetup());
+            }
+            Assert.Equal("Page %P", headerLeft);
+        }
+    }
+}
