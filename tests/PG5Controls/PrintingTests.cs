@@ -37,17 +37,12 @@ namespace Tests.PG5Controls
             }
         }
 
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-        }
-
         private static Func<bool> Preview(Func<CoolPrintPreviewDialog, bool> step)
         {
             return () =>
             {
                 CoolPrintPreviewDialog preview = DialogDriver.Open<CoolPrintPreviewDialog>();
-                return preview != null && Field<int>(preview, "pageCount") > 0 && step(preview);
+                return preview != null && DialogDriver.Field<int>(preview, "pageCount") > 0 && step(preview);
             };
         }
 
@@ -70,16 +65,16 @@ namespace Tests.PG5Controls
             string pages = null;
             using (Form parent = new Form())
             using (new DialogDriver(
-                Preview(preview => { Field<ToolStripButton>(preview, "buttonNext").PerformClick(); return true; }),
-                Preview(preview => { pages = Field<ToolStripLabel>(preview, "labelPage").Text; return true; }),
-                Preview(preview => { Field<ToolStripButton>(preview, "buttonPageSetup").PerformClick(); return true; }),
+                Preview(preview => { DialogDriver.Field<ToolStripButton>(preview, "buttonNext").PerformClick(); return true; }),
+                Preview(preview => { pages = DialogDriver.Field<ToolStripLabel>(preview, "labelPage").Text; return true; }),
+                Preview(preview => { DialogDriver.Field<ToolStripButton>(preview, "buttonPageSetup").PerformClick(); return true; }),
                 Setup(setup =>
                 {
-                    Field<RadioButton>(setup, "radioLandscape").Checked = true;
+                    DialogDriver.Field<RadioButton>(setup, "radioLandscape").Checked = true;
                     HeaderFooterConfiguration header = setup.HeaderConfiguration;
                     typeof(HeaderFooterConfiguration).GetField("TextLeft", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(header, "Page %P");
                     setup.HeaderConfiguration = header;
-                    Field<Button>(setup, "buttonOK").PerformClick();
+                    DialogDriver.Field<Button>(setup, "buttonOK").PerformClick();
                 }),
                 Preview(preview => { preview.Close(); return true; })))
             {
@@ -94,7 +89,7 @@ namespace Tests.PG5Controls
             using (new DialogDriver(Setup(setup =>
             {
                 headerLeft = (string)typeof(HeaderFooterConfiguration).GetField("TextLeft", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(setup.HeaderConfiguration);
-                Field<Button>(setup, "buttonCancel").PerformClick();
+                DialogDriver.Field<Button>(setup, "buttonCancel").PerformClick();
             })))
             {
                 Assert.Equal(DialogResult.Cancel, again.ShowPrintSetup());

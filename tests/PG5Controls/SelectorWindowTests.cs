@@ -11,11 +11,6 @@ namespace Tests.PG5Controls
     [Collection("WinForms")]
     public class SelectorWindowTests
     {
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-        }
-
         private static LanverexObjectData Data(string name, string desc)
         {
             return new LanverexObjectData { Name = name, Desc = desc, Info = desc + " info" };
@@ -41,10 +36,10 @@ namespace Tests.PG5Controls
                 Assert.True(selector.SelectObject("pump"));
                 Assert.False(selector.SelectObject("valve"));
                 Assert.Equal("pump", selector.GetSelectedObject().Name);
-                Assert.Equal("Pump\nPump info", Field<RichTextBox>(selector, "richTextBox1").Text);
+                Assert.Equal("Pump\nPump info", DialogDriver.Field<RichTextBox>(selector, "richTextBox1").Text);
 
                 selector.HighlightObjects(new[] { "pump" });
-                TreeView tree = Field<TreeView>(selector, "treeView1");
+                TreeView tree = DialogDriver.Field<TreeView>(selector, "treeView1");
                 Assert.Equal(new[] { Color.Blue, Color.Black, Color.Blue, Color.Black },
                     new[] { drives.ForeColor, drives.Nodes[0].ForeColor, drives.Nodes[1].ForeColor, tree.Nodes[1].ForeColor });
 
