@@ -311,7 +311,7 @@ namespace ElveRo.PG5.LanguageManagement
             {
                 sTemp = GetLanguageString(sCategory, sMessage, DictionarySource.Assembly);
                 if (sTemp == null)
-                    sTemp = sMessage.Remove(0, 1);
+                    sTemp = sMessage;
             }
             return sTemp;
         }
