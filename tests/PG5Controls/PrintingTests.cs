@@ -23,9 +23,13 @@ namespace Tests.PG5Controls
                 text.AddHorizontalRule();
                 text.AddBlankLine(font);
                 PrintElementTable table = new PrintElementTable();
-                PrimitiveRow row = new PrimitiveRow(font, new List<PrimitiveCell> { new PrimitiveCell("Motor", 0.5f), new PrimitiveCell("R 100", 0.5f) });
-                row.Border = new PrintElementTable.Border(Color.Black, 1f);
-                table.AddPrimitive(row);
+                // More rows than a page holds: the rows left over go on the next page.
+                for (int i = 0; i < 80; i++)
+                {
+                    PrimitiveRow row = new PrimitiveRow(font, new List<PrimitiveCell> { new PrimitiveCell("Motor " + i, 0.5f), new PrimitiveCell("R 100", 0.5f) });
+                    row.Border = new PrintElementTable.Border(Color.Black, 1f);
+                    table.AddPrimitive(row);
+                }
                 BodyElements = new List<PrintElement> { text, table };
             }
         }
@@ -63,10 +67,20 @@ namespace Tests.PG5Controls
         {
             Assert.True(new Manager().PrinterInstalled(false), "a printer (CUPS PDF printer) is needed");
             string pages = null;
+            List<string> zooms = new List<string>();
             using (Form parent = new Form())
             using (new DialogDriver(
                 Preview(preview => { DialogDriver.Field<ToolStripButton>(preview, "buttonNext").PerformClick(); return true; }),
                 Preview(preview => { pages = DialogDriver.Field<ToolStripLabel>(preview, "labelPage").Text; return true; }),
+                Preview(preview =>
+                {
+                    PrintPreviewControl view = DialogDriver.Field<PrintPreviewControl>(preview, "previewControl");
+                    DialogDriver.Field<ToolStripComboBox>(preview, "comboZoom").SelectedIndex = 0;
+                    zooms.Add(view.AutoZoom + " " + view.Zoom);
+                    DialogDriver.Field<ToolStripComboBox>(preview, "comboZoom").SelectedIndex = 3;
+                    zooms.Add(view.AutoZoom + " " + view.Columns);
+                    return true;
+                }),
                 Preview(preview => { DialogDriver.Field<ToolStripButton>(preview, "buttonPageSetup").PerformClick(); return true; }),
                 Setup(setup =>
                 {
@@ -82,6 +96,7 @@ namespace Tests.PG5Controls
             }
             Assert.StartsWith("2 / ", pages);
             Assert.True(int.Parse(pages.Substring(4)) >= 2);
+            Assert.Equal(new[] { "False 1", "True 2" }, zooms);
 
             Manager again = new Manager();
             Assert.True(again.Document.DefaultPageSettings.Landscape);
