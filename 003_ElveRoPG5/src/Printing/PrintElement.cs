@@ -140,9 +140,9 @@ namespace ElveRo.PG5.Printing
                 {
                     //Store the current number because the element is not completely drawn and will be processed on the next OnNewPage call
                     _primitiveStartNumber = idx;
-                    // NotFit right after a full fit means even an empty area cannot hold it;
-                    // printing stops with a message instead of adding pages forever.
-                    if (_fit == DrawWithinBounds.FullFit)
+                    // NotFit again on the fresh page asked for last time means even an empty area
+                    // cannot hold it; printing stops with a message instead of adding pages forever.
+                    if (_fit == DrawWithinBounds.NotFit)
                     {
                         if (_languageManager == null) _languageManager = new LanguageManager(this);
                         MessageBox.Show(_languageManager.GetMessage("@Print_ToManyDataInOnePage"));
@@ -151,8 +151,8 @@ namespace ElveRo.PG5.Printing
 					}
 					else
 					{
-                        // NotFit after a partial fit asks for a new page and retries the same
-                        // primitive there.
+                        // NotFit after a fit asks for a new page and retries the same primitive
+                        // there.
                         _fit = DrawWithinBounds.NotFit;
                         MorePages = true;
 						break;
