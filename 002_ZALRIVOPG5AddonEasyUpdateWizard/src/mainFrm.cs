@@ -43,7 +43,8 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
             }
             catch (DeviceException ex)
             {
-                displayError(txPG5Device, ex);
+                // Shown once the form is up, as the device page shows errors of a typed device.
+                Shown += (sender, e) => displayError(txPG5Device, ex);
             }
 
             _helpMan.Language = this._languageManager.CurrentLanguage;
@@ -421,7 +422,8 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
 
             if (_wizardManager.Pg5Device != null)
             {
-                txPG5Device.Text = _wizardManager.Pg5Device.FileName;
+                // Mono raises TextChanged for a null text even when the box is already empty.
+                txPG5Device.Text = _wizardManager.Pg5Device.FileName ?? "";
                 // The description holds literal backslash-n pairs. They are turned into CRLF so
                 // the multiline box breaks lines there.
                 lbDeviceDescription.Text = _wizardManager.Pg5Device.Description.Replace(@"\n", "\r\n");
@@ -947,6 +949,16 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
 		{
             ShowHelp();
 		}
+
+        //! \brief F1 raises HelpRequested itself, as Mono sends no help message for the key
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            if (keyData != Keys.F1)
+                return base.ProcessCmdKey(ref msg, keyData);
+
+            OnHelpRequested(new HelpEventArgs(MousePosition));
+            return true;
+        }
 
         private void chkFactory_CheckedChanged(object sender, EventArgs e)
         {

@@ -174,9 +174,10 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard.Model
 
         public bool DownloadFile(string filename, EventHandler pocessfinished, bool energyMeter, bool factory)
         {
-            // Any running process named EasyUpdate blocks a new start.
+            // Any running process named EasyUpdate blocks a new start; under Mono it runs as "mono
+            // EasyUpdate.exe", so its command line names it.
             Process[] processes = System.Diagnostics.Process.GetProcessesByName("EasyUpdate");
-            if (processes.Length > 0)
+            if (processes.Length > 0 || System.Diagnostics.Process.GetProcesses().Any(RunsEasyUpdate))
             {
                 MessageBox.Show("Update process already running", "Information", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return false;
@@ -194,6 +195,18 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard.Model
                 return false;
 
             return CreateProcess(args, args1, null, EasyUpdate_Exited);
+        }
+
+        private static bool RunsEasyUpdate(Process process)
+        {
+            try
+            {
+                return File.ReadAllText("/proc/" + process.Id + "/cmdline").Contains("EasyUpdate.exe\0");
+            }
+            catch (IOException)
+            {
+                return false;
+            }
         }
 
         /// <summary>
