@@ -25,12 +25,14 @@ namespace Tests.EasyUpdate
             Directory.Delete(dir, true);
         }
 
-        private static Program.ErrorCodes Run(string arguments)
+        internal static Program.ErrorCodes Run(string arguments, string usbDevices = null)
         {
             var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EasyUpdate.exe") + "\" " + arguments)
             {
                 UseShellExecute = false
             };
+            if (usbDevices != null)
+                start.EnvironmentVariables[ElveRo.WebCommUtils.Comm.UsbDriver.LanverexUsbWrapper.EnvironmentVariable] = usbDevices;
             using (var process = Process.Start(start))
             {
                 Assert.True(process.WaitForExit(120000), "EasyUpdate did not end");

@@ -1,9 +1,7 @@
 namespace Tests.Usb
 {
     using System;
-    using System.Diagnostics;
     using System.IO;
-    using ElveRo.WebCommUtils.Comm.UsbDriver;
     using PcdStandIn;
     using Tests.EasyUpdate;
     using Xunit;
@@ -33,17 +31,7 @@ namespace Tests.Usb
         private ErrorCodes InstallOverUsb(string usbDevices)
         {
             var package = Packages.Write(Path.Combine(dir, "p.saiaupd"));
-            var start = new ProcessStartInfo("mono",
-                "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EasyUpdate.exe") + "\" \"" + package + "\" -a -usb")
-            {
-                UseShellExecute = false
-            };
-            start.EnvironmentVariables[LanverexUsbWrapper.EnvironmentVariable] = usbDevices;
-            using (var process = Process.Start(start))
-            {
-                Assert.True(process.WaitForExit(120000), "EasyUpdate did not end");
-                return (ErrorCodes)process.ExitCode;
-            }
+            return ProgramTests.Run("\"" + package + "\" -a -usb", usbDevices);
         }
 
         [Fact]
