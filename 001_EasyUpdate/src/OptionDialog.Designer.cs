@@ -35,6 +35,7 @@ namespace EasyUpdate {
             | System.Windows.Forms.AnchorStyles.Right)));
             this.propertyGrid.Location = new System.Drawing.Point(12, 12);
             this.propertyGrid.Name = "propertyGrid";
+            this.propertyGrid.PropertySort = System.Windows.Forms.PropertySort.Categorized;
             this.propertyGrid.Size = new System.Drawing.Size(340, 280);
             this.propertyGrid.TabIndex = 0;
             this.propertyGrid.ToolbarVisible = false;
