@@ -426,7 +426,7 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
                 txPG5Device.Text = _wizardManager.Pg5Device.FileName ?? "";
                 // The description holds literal backslash-n pairs. They are turned into CRLF so
                 // the multiline box breaks lines there.
-                lbDeviceDescription.Text = _wizardManager.Pg5Device.Description.Replace(@"\n", "\r\n");
+                lbDeviceDescription.Text = (_wizardManager.Pg5Device.Description ?? "").Replace(@"\n", "\r\n");
                 lbDevice.Text = _wizardManager.Pg5Device.DeviceInfo;
                 lbPCD.Text = _wizardManager.Pg5Device.PcdInfo;
 				lbStation.Text = _wizardManager.Pg5Device.StationInfo;
