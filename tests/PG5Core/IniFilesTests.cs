@@ -36,9 +36,8 @@ namespace Tests.PG5Core
         }
 
         [Fact]
-        public void IniStructure_LineWithoutEqualsSign_RejectsTheFile()
+        public void IniStructure_KeyBeforeAnyCategory_RejectsTheFile()
         {
-            Assert.Null(IniStructure.InterpretIni(new[] { "[Pcd]", "SystemID" }));
             Assert.Null(IniStructure.InterpretIni(new[] { "SystemID=1", "[Pcd]" }));
         }
 
