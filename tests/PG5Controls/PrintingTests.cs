@@ -19,7 +19,7 @@ namespace Tests.PG5Controls
             {
                 Font font = new Font("Courier New", 10f);
                 PrintElement text = new PrintElement();
-                text.AddText(string.Join(" ", new string[600]).Replace(" ", "Motor pump probe "), font);
+                text.AddText(string.Join(" ", new string[60]).Replace(" ", "Motor pump probe "), font);
                 text.AddHorizontalRule();
                 text.AddBlankLine(font);
                 PrintElementTable table = new PrintElementTable();

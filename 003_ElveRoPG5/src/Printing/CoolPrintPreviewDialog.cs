@@ -73,9 +73,15 @@ namespace ElveRo.PG5.Printing
 			}
 		}
 
+		/// <summary>
+		/// Mono's preview leaves its own controller on the document: the print goes through the standard one.
+		/// </summary>
 		private void buttonPrint_Click(object sender, EventArgs e)
 		{
+			PrintController previewController = document.PrintController;
+			document.PrintController = new PrintControllerWithStatusDialog(new StandardPrintController());
 			document.Print();
+			document.PrintController = previewController;
 		}
 
 		/// <summary>

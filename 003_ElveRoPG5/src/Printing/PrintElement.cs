@@ -103,6 +103,7 @@ namespace ElveRo.PG5.Printing
         public virtual void OnBeginDraw()
         {
             _primitiveStartNumber = 0;
+            _fit = DrawWithinBounds.FullFit;
             foreach (IPrintPrimitive pp in _printPrimitives)
             {
                 pp.OnBeginDraw();
