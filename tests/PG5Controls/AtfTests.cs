@@ -31,5 +31,15 @@ namespace Tests.PG5Controls
                 Assert.Equal("$lpad(%position%,2,0)-%original%", manager.AtfString);
             }
         }
+
+        [Fact]
+        public void Template_QuotedTextUnknownMetaAndFunctionStayLiteral()
+        {
+            AtfObjectValue[] values = { new AtfObjectValue("Motor", null, true) };
+            AtfStringManager manager = new AtfStringManager("'%original%' $lpad(%original%,7,-) %unknown% $nofunc(1) '' 'open", values,
+                new[] { AtfMetaData.AtfMetaOrignialValue("name") });
+            manager.EvaluatValue();
+            Assert.Equal("%original% --Motor %unknown% $nofunc(1) ' 'open", values[0].ResultValue);
+        }
     }
 }
