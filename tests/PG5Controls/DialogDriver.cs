@@ -86,16 +86,3 @@ namespace Tests.PG5Controls
         }
     }
 }
-
-namespace Tests.PG5Controls
-{
-    /// <summary>
-    /// Tests that make WinForms controls: Mono's WinForms crashes when controls are made on several
-    /// threads at once, and these tests also write the per-user settings file; they run alone,
-    /// after the others.
-    /// </summary>
-    [Xunit.CollectionDefinition("WinForms", DisableParallelization = true)]
-    public class WinFormsCollection
-    {
-    }
-}

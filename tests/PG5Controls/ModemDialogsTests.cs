@@ -11,17 +11,22 @@ namespace Tests.PG5Controls
     [Collection("WinForms")]
     public class ModemDialogsTests : IDisposable
     {
-        private readonly string modemFile = Path.Combine(Path.GetTempPath(), "PcdModem-" + Guid.NewGuid().ToString("N") + ".ini");
+        // The dialogs work on the user's modem file: one that is there is kept aside and put back.
+        private readonly string modemFile = LanverexLib.GetPcdModemFilePath();
+        private readonly string keptFile;
 
         public ModemDialogsTests()
         {
-            LanverexLib.WriteSettingsString("PG5", "Directories", "PcdModemFile", modemFile);
+            keptFile = modemFile + "." + Guid.NewGuid().ToString("N");
+            if (File.Exists(modemFile))
+                File.Move(modemFile, keptFile);
         }
 
         public void Dispose()
         {
-            LanverexLib.WriteSettingsString("PG5", "Directories", "PcdModemFile", "");
             File.Delete(modemFile);
+            if (File.Exists(keptFile))
+                File.Move(keptFile, modemFile);
         }
 
         private static Func<bool> Fill(string name, string init, string reset)

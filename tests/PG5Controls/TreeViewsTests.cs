@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using ElveRo.PG5;
@@ -9,9 +8,9 @@ namespace Tests.PG5Controls
     [Collection("WinForms")]
     public class TreeViewsTests
     {
-        private static TreeListView NewList(Form form)
+        private static TreeListView NewList(Form form, string name)
         {
-            TreeListView list = new TreeListView { Name = "PartsListTest" };
+            TreeListView list = new TreeListView { Name = name };
             list.Columns.Add("", 20);
             list.Columns.Add("Name", 100);
             list.Columns.Add("Value", 80);
@@ -22,10 +21,11 @@ namespace Tests.PG5Controls
         [Fact]
         public void TreeListView_ExpandsCollapsesEditsAndKeepsColumnWidths()
         {
-            LanverexLib.WriteSettingsString(Path.GetFileNameWithoutExtension(Application.ExecutablePath), "Columns", "PartsListTest", "");
+            // A new name each run: the widths kept under it are this run's.
+            string name = "PartsList" + System.Guid.NewGuid().ToString("N");
             using (Form form = new Form())
             {
-                TreeListView list = NewList(form);
+                TreeListView list = NewList(form, name);
                 form.Show();
                 TreeListView.Node motor = list.Nodes.Add("Motor");
                 motor.Cells.Add("3");
@@ -55,7 +55,7 @@ namespace Tests.PG5Controls
             }
             using (Form form = new Form())
             {
-                TreeListView list = NewList(form);
+                TreeListView list = NewList(form, name);
                 form.Show();
                 list.Nodes.Add("Motor");
                 Assert.Equal(140, list.Columns[2].Width);
