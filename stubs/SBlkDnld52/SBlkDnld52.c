@@ -168,6 +168,15 @@ int PcdCreateBackupBlockFile(const char *project, const char *dest, uint32_t fla
         else
             webfiles++;
     }
+    /* the user database (UserDb, only when the user asked for it) keeps its path below Root */
+    if (ini_get(path, "WebFiles", "UserDb", value, sizeof value)) {
+        char src[1200];
+        expand_root(root, value, src, sizeof src);
+        if (put_entry(out, 3, strncmp(value, "%Root%/", 7) == 0 ? value + 7 : value, src) < 0)
+            fprintf(lf, "Error web file %s is missing\n", src);
+        else
+            webfiles++;
+    }
     fclose(out);
 
     fprintf(lf, "CreateOtherConfig program %d, firmware %d, web files %d\n", programs, firmwares, webfiles);
