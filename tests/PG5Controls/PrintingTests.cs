@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using ElveRo.PG5.Printing;
@@ -110,6 +111,25 @@ namespace Tests.PG5Controls
                 Assert.Equal(DialogResult.Cancel, again.ShowPrintSetup());
             }
             Assert.Equal("Page %P", headerLeft);
+        }
+
+        [Fact]
+        public void PrintDialog_PrintsEveryPageOnThePrinter()
+        {
+            Manager manager = new Manager();
+            Assert.True(manager.PrinterInstalled(false), "a printer (CUPS PDF printer) is needed");
+            using (new DialogDriver(() =>
+            {
+                Form dialog = DialogDriver.Open<Form>();
+                if (dialog == null)
+                    return false;
+                dialog.Controls.OfType<Button>().First(button => button.Text == "OK").PerformClick();
+                return true;
+            }))
+            {
+                manager.ShowPrintDialog();
+            }
+            Assert.True(manager.Document.CurrentPageNumber >= 2);
         }
     }
 }
