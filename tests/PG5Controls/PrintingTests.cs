@@ -67,8 +67,12 @@ namespace Tests.PG5Controls
         public void Preview_PagesThroughTheDocument_PageSetupIsStoredAndReadBack()
         {
             Assert.True(new Manager().PrinterInstalled(false), "a printer (CUPS PDF printer) is needed");
-            string pages = null;
+            string pages = null, pagesAfterSetup = null;
             List<string> zooms = new List<string>();
+            Manager manager = new Manager();
+            int printed = 0, lastPass = 0, passes = 0;
+            manager.Document.PrintPage += delegate { printed++; };
+            manager.Document.EndPrint += delegate { lastPass = printed; printed = 0; passes++; };
             using (Form parent = new Form())
             using (new DialogDriver(
                 Preview(preview => { DialogDriver.Field<ToolStripButton>(preview, "buttonNext").PerformClick(); return true; }),
@@ -91,10 +95,20 @@ namespace Tests.PG5Controls
                     setup.HeaderConfiguration = header;
                     DialogDriver.Field<Button>(setup, "buttonOK").PerformClick();
                 }),
-                Preview(preview => { preview.Close(); return true; })))
+                Preview(preview =>
+                {
+                    // The page setup lays the document out again.
+                    if (passes < 2)
+                        return false;
+                    pagesAfterSetup = DialogDriver.Field<ToolStripLabel>(preview, "labelPage").Text;
+                    preview.Close();
+                    return true;
+                })))
             {
-                new Manager().ShowPrintPreview(parent);
+                manager.ShowPrintPreview(parent);
             }
+            // The page count is that of the layout after the page setup, not a sum of all layouts.
+            Assert.EndsWith(" / " + lastPass, pagesAfterSetup);
             Assert.StartsWith("2 / ", pages);
             Assert.True(int.Parse(pages.Substring(4)) >= 2);
             Assert.Equal(new[] { "False 1", "True 2" }, zooms);

@@ -77,6 +77,7 @@ namespace ElveRo.PG5.Printing
         /// </summary>
         protected override void OnBeginPrint(PrintEventArgs e)
         {
+            base.OnBeginPrint(e);
             _pageNumber = 0;
             _currentBodyElement = 0;
 
