@@ -39,6 +39,8 @@ namespace Tests.PG5Controls
 
                 Assert.Equal("Pump", languageManager.GetMessage("@PumpTitle"));
                 Assert.Equal("@PumpStop", languageManager.GetMessage("@PumpStop"));
+                // "@B." messages come from the base dictionary shipped beside the library.
+                Assert.Equal("No printer is installed.", languageManager.GetMessage("@B.NoPrinter"));
                 Assert.Equal("Start pump", languageManager.GetMessage("PumpForm", "buttonStart"));
                 Assert.Equal("labelLevel", languageManager.GetMessage("PumpForm", "labelLevel"));
 
