@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using ElveRo.PG5;
 using ElveRo.PG5.Printing;
 using Xunit;
 using PrintDocument = ElveRo.PG5.Printing.PrintDocument;
@@ -67,6 +69,9 @@ namespace Tests.PG5Controls
         public void Preview_PagesThroughTheDocument_PageSetupIsStoredAndReadBack()
         {
             Assert.True(new Manager().PrinterInstalled(false), "a printer (CUPS PDF printer) is needed");
+            // Settings stored by an earlier run would be read back whether or not this run stores them.
+            foreach (string name in new[] { "Common", "PG5ControlsTest" })
+                File.Delete(Path.Combine(LanverexLib.GetUserLocalAppDataDir(), name + PE_Global.sINIFILE_EXTENSION));
             string pages = null, pagesAfterSetup = null;
             List<string> zooms = new List<string>();
             Manager manager = new Manager();
