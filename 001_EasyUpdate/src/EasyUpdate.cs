@@ -658,7 +658,8 @@ namespace EasyUpdate
         if (o == null || !o.Ok)
         {
           log.Error(err);
-          MessageBox.Show(this, string.Format("{0}\r\nCannot continue", err), "Easy Update", MessageBoxButtons.OK, MessageBoxIcon.Error);
+          if (!m_silent)
+            MessageBox.Show(this, string.Format("{0}\r\nCannot continue", err), "Easy Update", MessageBoxButtons.OK, MessageBoxIcon.Error);
           return null;
         }
         m_loadedZipFileName = m_zipFilelName;
@@ -667,7 +668,8 @@ namespace EasyUpdate
       catch (Exception e)
       {
         log.Error(e.Message);
-        MessageBox.Show(this, "File is corrupt!\r\nCannot continue", "Easy Update", MessageBoxButtons.OK, MessageBoxIcon.Error);
+        if (!m_silent)
+          MessageBox.Show(this, "File is corrupt!\r\nCannot continue", "Easy Update", MessageBoxButtons.OK, MessageBoxIcon.Error);
       }
       return null;
     }

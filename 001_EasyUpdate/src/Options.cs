@@ -251,7 +251,8 @@ namespace EasyUpdate
             {
                 errorMessage = ex1.Message;
                 log.Error(ex1.Message);
-                MessageBox.Show(ex1.Message , "Zip error", 
+                if (!Program.ProgramParameters.HasOption("s"))
+                    MessageBox.Show(ex1.Message , "Zip error", 
                     MessageBoxButtons.OK, MessageBoxIcon.Stop);
                 return null;       
             }

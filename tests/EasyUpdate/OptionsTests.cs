@@ -6,6 +6,8 @@ namespace Tests.EasyUpdate
     using Xunit;
 
     /// <summary>Options.LoadFromZip on packages with and without a zip password.</summary>
+    // Shares EasyUpdate's static zip password and install state with FormTests.
+    [Collection("WinForms")]
     public class OptionsTests
     {
         [Theory]

@@ -61,6 +61,15 @@ namespace Tests.EasyUpdate
         }
 
         [Fact]
+        public void ACorruptPackageOnTheCommandLineExitsWith105()
+        {
+            var package = Path.Combine(dir, "p.saiaupd");
+            File.WriteAllText(package, "not a zip");
+
+            Assert.Equal(Program.ErrorCodes.BadPackage, Run("\"" + package + "\" -a -s"));
+        }
+
+        [Fact]
         public void ParsesTheWizardCommandLine()
         {
             var parameters = new ProgramParameters(new[] { "-a", "\"C:\\p.saiaupd\"", "-em", "-IP", "pcd.local", "" });

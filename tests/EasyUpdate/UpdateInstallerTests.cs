@@ -12,6 +12,8 @@ namespace Tests.EasyUpdate
     using Xunit;
 
     /// <summary>UpdateInstaller driving MaintanableDevice over TCP against the controller stand-in.</summary>
+    // Shares EasyUpdate's static zip password and install state with FormTests.
+    [Collection("WinForms")]
     public class UpdateInstallerTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
