@@ -502,8 +502,8 @@ namespace EasyUpdate
             // Show the auth dialog only if we have not tried to log in earlier
             DialogResult res = DialogResult.Cancel;
             // The first authentication failure retries once with the current credentials and no
-            // prompt. The next two failures each show the error and an auth dialog. When RetryCont
-            // reaches 3, res stays Cancel and the attempt ends.
+            // prompt. The next two failures each show the error and an auth dialog (none with -s).
+            // When RetryCont reaches 3, or with -s, res stays Cancel and the attempt ends.
             if (this.m_param.RetryCont == 0)
             {
               this.m_param.RetryCont++;
