@@ -309,15 +309,59 @@ namespace ElveRo.PG5.XmlPropertyGrid
 
 			string sPropertyDescription = xPropManager.GetPropertyDescriptionFromName(sPropertyName);
 
-			// The grid's items are reached from the selected one up to the root; the grid selects
-			// an item whenever an object is shown.
+			// Find property grid back end
+
+			FieldInfo infoGridView = property_Grid.GetType().GetField("gridView", BindingFlags.Instance | BindingFlags.NonPublic);
+
+			// The internal grid view is reached through the private gridView field. Mono's grid
+			// has no such field; there the grid's public items are searched instead.
+			if (infoGridView == null)
+			{
+				SelectGridItem(sPropertyDescription);
+				return;
+			}
+			object objGridView = infoGridView.GetValue(property_Grid);
+			if (objGridView == null)
+				return; // unable to select property
+
+			// Get all grid items
+
+			GridItemCollection allItems =(GridItemCollection) objGridView.GetType().InvokeMember("GetAllGridEntries",
+				 BindingFlags.Instance | 
+				 BindingFlags.NonPublic | 
+				 BindingFlags.InvokeMethod,
+				 null,
+				 objGridView,
+				 null);
+
+			if (allItems == null)
+				return; // unable to select property
+
+			foreach (GridItem item in allItems)
+			{		
+				// Is grid item the searched one?
+				if (item.Label == sPropertyDescription)
+				{
+					// Set selected item
+					property_Grid.SelectedGridItem = item;
+					return; // to get out of the loop
+				}
+			}
+		}
+
+		/// <summary>
+		/// Selects the first item with this label through the grid's public items, reached from the
+		/// selected one up to the root; the grid selects an item whenever an object is shown.
+		/// </summary>
+		private void SelectGridItem(string sLabel)
+		{
 			GridItem root = property_Grid.SelectedGridItem;
 			if (root == null)
 				return; // unable to select property
 			while (root.Parent != null)
 				root = root.Parent;
 
-			GridItem item = FindGridItem(root.GridItems, sPropertyDescription);
+			GridItem item = FindGridItem(root.GridItems, sLabel);
 			if (item != null)
 				property_Grid.SelectedGridItem = item;
 		}
