@@ -210,8 +210,8 @@ public class StatusBar : System.Windows.Forms.StatusBar {
             numLockPanel.Text = numLockStatus ? panelTexts[1] : "";
         }
         if( insertPanel != null && insertStatus.HasValue ) {
-            // Insert always shows a label: "INS" when toggled on and "OVR" otherwise. The order of
-            // panelTexts is part of this contract.
+            // Where its state is known, Insert always shows a label: "INS" when toggled on and "OVR"
+            // otherwise. The order of panelTexts is part of this contract.
             insertPanel.Text = insertStatus.Value ? panelTexts[2] : panelTexts[3];
         }
     }
