@@ -1,10 +1,13 @@
 using System;
 using System.ComponentModel;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
+using ElveRo.PG5;
 using ElveRo.PG5.Messages;
 using ElveRo.PG5.XmlPropertyGrid;
+using ElveRo.PG5.XmlTemplateManager;
 using Xunit;
 
 namespace Tests.PG5Controls
@@ -66,6 +69,22 @@ namespace Tests.PG5Controls
             descriptor.SetValue(grid.property_Grid.SelectedObject, descriptor.Converter.ConvertFrom(text));
         }
 
+        // Text typed into the selected row of Mono's grid: the row hands the string on as it is.
+        private void TypeInTheRow(string name, string text)
+        {
+            Select(name);
+            GridItem row = grid.property_Grid.SelectedGridItem;
+            row.GetType().GetMethod("SetValue", new[] { typeof(object), typeof(string).MakeByRefType() }).Invoke(row, new object[] { text, null });
+        }
+
+        private GridItem[] Rows()
+        {
+            GridItem root = grid.property_Grid.SelectedGridItem;
+            while (root.Parent != null)
+                root = root.Parent;
+            return root.GridItems.Cast<GridItem>().SelectMany(category => category.GridItems.Cast<GridItem>()).ToArray();
+        }
+
         [Fact]
         public void Edit_IsWrittenIntoTheValue_OutOfRangeRefused_UndoRedo()
         {
@@ -102,6 +121,36 @@ namespace Tests.PG5Controls
         }
 
         [Fact]
+        public void TextTypedInMonosGrid_GoesThroughTheConverter()
+        {
+            TypeInTheRow("label", "TooLongText");
+            TypeInTheRow("ip", "300.1.1.1");
+            TypeInTheRow("pwd", "abc");
+            Assert.Equal("Motor", Value("label"));
+            Assert.Equal("192.168.0.1", Value("ip"));
+            Assert.Equal("00000000", Value("pwd"));
+
+            TypeInTheRow("ip", "010.0.0.2");
+            Assert.Equal("10.0.0.2", Value("ip"));
+        }
+
+        [Fact]
+        public void TemplateObjectsOfADevice_ShowTheirOwnRows()
+        {
+            LanverexObjectManager om = new LanverexObjectManager();
+            Assert.True(om.LoadIndex("en", VersionEx.Parse("2.0", '.'), VersionEx.Parse("2.0", '.')));
+            XmlDocument deviceDoc = new XmlDocument();
+            XmlElement device = (XmlElement)om.CreateObjectNode("pcd.device.pcd3m5540", deviceDoc.AppendChild(deviceDoc.CreateElement("LanverexObjectData")));
+
+            grid.SetProperties("CPU", "this.this", (XmlElement)om.MergePropertiesAndData("pcd.controller.pcd3m5540", null), device, "");
+            Assert.Equal("1.10.0.0", Rows().Single(row => row.Label == "maxfirmwareversion").Value);
+
+            grid.SetProperties("Ethernet", "onboardcomms.ethernet", (XmlElement)om.MergePropertiesAndData("pcd.onboard.ethernet", null), device, "");
+            Assert.Equal(11, Rows().Length);
+            Assert.Contains(Rows(), row => row.Label == "ipaddress");
+        }
+
+        [Fact]
         public void SetDefault_FromTheContextMenu()
         {
             Type("count", "9");
@@ -126,16 +175,17 @@ namespace Tests.PG5Controls
         public void ValidationScript_ReportsItsMessagesWhenTheGridIsLeft()
         {
             XmlElement script = doc.CreateElement("PropertyValidationScript");
-            script.InnerText = "if (PropTool.GetPropertyValueString(\"count\") == \"3\") messageList.AddMessage(\"ER_0001\", sItem, sItemLocation);";
+            script.InnerText = "if (PropTool.GetPropertyValueString(\"count\") == \"3\") messageList.AddMessage(\"ER_0042\", sItem, sItemLocation);";
             doc.DocumentElement.AppendChild(script);
-            grid.SetProperties("Module", doc.DocumentElement);
+            // the script's firmware lookup reads the device
+            grid.SetProperties("Module", "", doc.DocumentElement, doc.CreateElement("Object"), "");
             MessageList reported = null;
             grid.ValidationErrorHandler += (s, e) => reported = e.Messages;
 
             typeof(Control).GetMethod("OnValidating", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(grid, new object[] { new CancelEventArgs() });
 
-            Assert.Equal("ER_0001", ((MessageData)reported.Messages[0]).MessageIDString);
+            Assert.Equal("ER_0042", ((MessageData)reported.Messages[0]).MessageIDString);
         }
 
         [Fact]

@@ -107,8 +107,14 @@ namespace ElveRo.PG5.XmlPropertyGrid
 				return e.Value;
 			}
 
+			/// <summary>
+			/// Typed text goes through the property's converter, so its checks refuse a bad value
+			/// (Mono's grid hands text on unconverted when the property is a string).
+			/// </summary>
 			public override void SetValue(object component, object value)
 			{
+				if (value is string)
+					value = Converter.ConvertFrom(value);
 				bag.OnSetValue(new PropertySpecEventArgs(item, value));
 			}
 		}

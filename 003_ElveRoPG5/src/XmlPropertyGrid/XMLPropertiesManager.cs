@@ -1509,9 +1509,10 @@ namespace ElveRo.PG5.XmlPropertyGrid
             {
                 return;
             }
-            // DevTool works on a static root, so it is pointed at this device before the firmware
-            // version is looked up.
+            // DevTool and PropTool work on static roots, so they are pointed at this device and at
+            // the properties shown before the firmware version is looked up.
             DevTool.xDeviceRoot = this.xDevice;
+            PropTool.xPropertiesRoot = this.xRoot;
 
             // get actual firmware version from device
             VersionEx firmwareVersion = new VersionEx();

@@ -491,7 +491,13 @@ namespace ElveRo.PG5.XmlPropertyGrid
 		/// <param name="objectProperties">Object properties.</param>
 		private void RefreshGrid(object objectProperties)
 		{
+			GridItem selected = property_Grid.SelectedGridItem;
 			property_Grid.SelectedObject = objectProperties;
+			// The table is the same object after each refresh, and Mono's grid ignores it set
+			// again: the rows are read anew, and the row selected before stays selected.
+			property_Grid.Refresh();
+			if (selected != null)
+				SelectGridItem(selected.Label);
 		}
 		/// <summary>
 		/// Property value has been changed.
