@@ -175,18 +175,35 @@ namespace Tests.PG5Config
             Assert.Equal("Ventil R\u00fcckluft", Assert.Single(reader.SlaveList).sName);
         }
 
-        [Fact]
-        public void TemplateScriptThatDoesNotCompile_FailsTheConversion()
+        /// <summary>
+        /// Loads the shipped templates with one script line changed, from a folder of this test.
+        /// </summary>
+        LanverexObjectManager LoadChangedTemplates(string sLine, string sChangedLine)
         {
             string templates = Path.Combine(tempDir, "Templates");
             Directory.CreateDirectory(templates);
             string shipped = File.ReadAllText(Path.Combine(LanverexLib.GetLanverexObjectTemplateDirectory(), "pcd3.saiaxml"));
-            File.WriteAllText(Path.Combine(templates, "pcd3.saiaxml"), shipped.Replace("IniToXmlTools.SetSBus();", "IniToXmlTools.SetSBus()"));
+            Assert.Contains(sLine, shipped);
+            File.WriteAllText(Path.Combine(templates, "pcd3.saiaxml"), shipped.Replace(sLine, sChangedLine));
             SetDirectory("Templates", templates);
+            return LoadTemplates();
+        }
 
-            LanverexObjectManager om = LoadTemplates();
+        [Fact]
+        public void TemplateScriptThatDoesNotCompile_FailsTheConversion()
+        {
+            LanverexObjectManager om = LoadChangedTemplates("IniToXmlTools.SetSBus();", "IniToXmlTools.SetSBus()");
             Assert.False(om.ScriptIniToXmlConversion(IniStructure.ReadIni(Data("device.5hw")), null, CreateDevice(om)));
             Assert.Equal("0", DevTool.GetStringProperty("this", "this", "system", "systemid"));
+        }
+
+        [Fact]
+        public void ValidationScriptThatThrows_ReportsER_0001()
+        {
+            string sLine = "MessageList powerMessages = DevTool.CheckPowerConsumption(xDeviceRoot);";
+            LanverexObjectManager om = LoadChangedTemplates(sLine, "if (xDeviceRoot != null) throw new System.InvalidOperationException();" + sLine);
+            MessageData message = Assert.Single(om.ScriptValidateDevice(CreateDevice(om)).Messages.Cast<MessageData>());
+            Assert.Equal("ER_0001", message.MessageIDString);
         }
 
         [Fact]

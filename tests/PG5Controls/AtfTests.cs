@@ -33,6 +33,20 @@ namespace Tests.PG5Controls
         }
 
         [Fact]
+        public void TemplateTypedUpToABracket_KeepsTheLastResults()
+        {
+            AtfObjectValue[] values = { new AtfObjectValue("Motor", null, true) };
+            AtfStringManager manager = new AtfStringManager("%original%_1", values, new[] { AtfMetaData.AtfMetaOrignialValue("name") });
+            using (StdViewATF editor = new StdViewATF(manager))
+            {
+                editor.Show();
+                editor.AutoEvaluate = true;
+                DialogDriver.Field<TextBox>(editor, "textBoxFormat").Text = "%original%[";
+                Assert.Equal("Motor_1", values[0].ResultValue);
+            }
+        }
+
+        [Fact]
         public void Template_QuotedTextUnknownMetaAndFunctionStayLiteral()
         {
             AtfObjectValue[] values = { new AtfObjectValue("Motor", null, true) };

@@ -65,6 +65,17 @@ namespace Tests.PG5Controls
             };
         }
 
+        private static int DarkPixels(ToolStripItem item)
+        {
+            ToolStrip strip = item.GetCurrentParent();
+            using (Bitmap bitmap = new Bitmap(strip.Width, strip.Height))
+            {
+                strip.DrawToBitmap(bitmap, new Rectangle(Point.Empty, strip.Size));
+                return Enumerable.Range(item.Bounds.Left, item.Width).Sum(x =>
+                    Enumerable.Range(item.Bounds.Top, item.Height).Count(y => bitmap.GetPixel(x, y).GetBrightness() < 0.3f));
+            }
+        }
+
         [Fact]
         public void Preview_PagesThroughTheDocument_PageSetupIsStoredAndReadBack()
         {
@@ -73,6 +84,7 @@ namespace Tests.PG5Controls
             foreach (string name in new[] { "Common", "PG5ControlsTest" })
                 File.Delete(Path.Combine(LanverexLib.GetUserLocalAppDataDir(), name + PE_Global.sINIFILE_EXTENSION));
             string pages = null, pagesAfterSetup = null;
+            int labelPixels = 0;
             List<string> zooms = new List<string>();
             Manager manager = new Manager();
             int printed = 0, lastPass = 0, passes = 0;
@@ -81,7 +93,12 @@ namespace Tests.PG5Controls
             using (Form parent = new Form())
             using (new DialogDriver(
                 Preview(preview => { DialogDriver.Field<ToolStripButton>(preview, "buttonNext").PerformClick(); return true; }),
-                Preview(preview => { pages = DialogDriver.Field<ToolStripLabel>(preview, "labelPage").Text; return true; }),
+                Preview(preview =>
+                {
+                    pages = DialogDriver.Field<ToolStripLabel>(preview, "labelPage").Text;
+                    labelPixels = DarkPixels(DialogDriver.Field<ToolStripLabel>(preview, "labelPage"));
+                    return true;
+                }),
                 Preview(preview =>
                 {
                     PrintPreviewControl view = DialogDriver.Field<PrintPreviewControl>(preview, "previewControl");
@@ -115,6 +132,7 @@ namespace Tests.PG5Controls
             // The page count is that of the layout after the page setup, not a sum of all layouts.
             Assert.EndsWith(" / " + lastPass, pagesAfterSetup);
             Assert.StartsWith("2 / ", pages);
+            Assert.True(labelPixels > 0, "the page label is painted");
             Assert.True(int.Parse(pages.Substring(4)) >= 2);
             Assert.Equal(new[] { "False 1", "True 2" }, zooms);
 

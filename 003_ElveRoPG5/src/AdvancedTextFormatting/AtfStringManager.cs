@@ -139,6 +139,10 @@ namespace ElveRo.PG5.AdvancedTextFormatting
             if (_AtfStruct == null)
             {
                 _AtfStruct = EvaluateAtfString(_AtfString);
+                // A template that ends in a bracket has no compiled form yet: the results stay as
+                // they are until it is completed.
+                if (_AtfStruct == null)
+                    return;
                 OptimizeAtfStruct(ref _AtfStruct);
             }
             for (int i = 0; i < _objectValues.Length; i++)

@@ -116,7 +116,7 @@ namespace ElveRo.PG5.ObjectScript
 					MessageList msList = new MessageList();
 					// ER_0001 marks a bad return or an exception from the script; ER_0002 below
 					// marks a missing script type.
-					msList.AddMessage( string.Empty, string.Empty, "ER_0001", MessageContext.IDContext );
+					msList.AddMessage( "ER_0001", string.Empty, string.Empty, MessageContext.IDContext );
 					return msList;
 				}
 				catch(System.Exception exception)
@@ -125,7 +125,7 @@ namespace ElveRo.PG5.ObjectScript
 						string.Format("Error: run validation failed for '{0}' ({1}).", sName, exception.Message ));
 
 					MessageList msList = new MessageList();
-					msList.AddMessage( string.Empty, string.Empty, "ER_0001", MessageContext.IDContext );
+					msList.AddMessage( "ER_0001", string.Empty, string.Empty, MessageContext.IDContext );
 					return msList;
 				}
 			}
@@ -135,7 +135,7 @@ namespace ElveRo.PG5.ObjectScript
 					string.Format("Error: run validation failed for '{0}' (script type is not set).", sName ));
 
 				MessageList msList = new MessageList();
-				msList.AddMessage( string.Empty, string.Empty, "ER_0002", MessageContext.IDContext );
+				msList.AddMessage( "ER_0002", string.Empty, string.Empty, MessageContext.IDContext );
 				return msList;
 			}
 		}

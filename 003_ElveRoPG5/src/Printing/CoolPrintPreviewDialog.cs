@@ -46,7 +46,9 @@ namespace ElveRo.PG5.Printing
 			buttonNext = new ToolStripButton(">", null, delegate { ShowPage(previewControl.StartPage + 1); });
 			buttonLast = new ToolStripButton(">|", null, delegate { ShowPage(pageCount - 1); });
 
-			toolStrip = new ToolStrip(new ToolStripItem[] { buttonPrint, buttonPageSetup, new ToolStripSeparator(), comboZoom,
+			// Mono paints only the items added to the strip's collection, not those given to its constructor.
+			toolStrip = new ToolStrip();
+			toolStrip.Items.AddRange(new ToolStripItem[] { buttonPrint, buttonPageSetup, new ToolStripSeparator(), comboZoom,
 				new ToolStripSeparator(), buttonFirst, buttonPrevious, labelPage, buttonNext, buttonLast });
 
 			Controls.Add(previewControl);

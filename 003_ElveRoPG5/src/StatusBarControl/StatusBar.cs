@@ -18,6 +18,16 @@ public class StatusBar : System.Windows.Forms.StatusBar {
     [DllImport("user32.dll", CharSet=CharSet.Auto, ExactSpelling=true)]
     public static extern short GetKeyState(int keyCode);
 
+    /// <summary>
+    /// The X keyboard's indicator lights, where Mono on X11 answers IsKeyLocked only for the
+    /// toggles its own windows have seen: bit 0 is Caps Lock and bit 1 Num Lock.
+    /// </summary>
+    [DllImport("libX11")]
+    private static extern IntPtr XOpenDisplay(IntPtr displayName);
+    [DllImport("libX11")]
+    private static extern int XkbGetIndicatorState(IntPtr display, uint deviceSpec, out uint state);
+    private static IntPtr xDisplay;
+
     // Variables for the panels
     private System.Windows.Forms.StatusBarPanel    messagePanel;
     private System.Windows.Forms.StatusBarPanel    capsLockPanel;
@@ -193,6 +203,14 @@ public class StatusBar : System.Windows.Forms.StatusBar {
         // GetKeyState on Windows); Mono keeps none for Insert, whose panel then stays blank.
         bool capsLockStatus = IsKeyLocked(Keys.CapsLock);
         bool numLockStatus = IsKeyLocked(Keys.NumLock);
+        uint indicators;
+        if( xDisplay == IntPtr.Zero && Environment.OSVersion.Platform == PlatformID.Unix )
+            xDisplay = XOpenDisplay(IntPtr.Zero);
+        // 0x100 is XkbUseCoreKbd; 0 is Success.
+        if( xDisplay != IntPtr.Zero && XkbGetIndicatorState(xDisplay, 0x100, out indicators) == 0 ) {
+            capsLockStatus = (indicators & 1) != 0;
+            numLockStatus = (indicators & 2) != 0;
+        }
         bool? insertStatus = null;
         try {
             insertStatus = IsKeyLocked(Keys.Insert);
