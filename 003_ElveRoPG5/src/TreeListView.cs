@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Data;
 using System.Runtime.InteropServices;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 
@@ -2470,6 +2471,11 @@ namespace ElveRo.PG5
 			edControl.Enabled = true;
 			edControl.Visible = true;
 			edControl.BringToFront();
+			// Mono keeps the list's own item area above every child added to the list; its window
+			// layer raises the editor over it there.
+			Type xplatUI = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
+			if (xplatUI != null)
+				xplatUI.GetMethod("SetZOrder", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { edControl.Handle, IntPtr.Zero, true, false });
 			edControl.Focus();
 			if (cell.Editor == Editor.ComboBox)
 				edComboBox.DroppedDown = true;

@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using ElveRo.PG5;
@@ -16,6 +17,25 @@ namespace Tests.PG5Controls
             list.Columns.Add("Value", 80);
             form.Controls.Add(list);
             return list;
+        }
+
+        /// <summary>
+        /// Dark pixels on the screen where the control is, after the pending paints.
+        /// </summary>
+        private static int DarkPixelsOnScreen(Control control)
+        {
+            for (int i = 0; i < 10; i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            Rectangle area = control.RectangleToScreen(control.ClientRectangle);
+            using (Bitmap bitmap = new Bitmap(area.Width, area.Height))
+            {
+                using (Graphics graphics = Graphics.FromImage(bitmap))
+                    graphics.CopyFromScreen(area.Location, Point.Empty, area.Size);
+                return Enumerable.Range(0, area.Width).Sum(x => Enumerable.Range(0, area.Height).Count(y => bitmap.GetPixel(x, y).GetBrightness() < 0.3f));
+            }
         }
 
         [Fact]
@@ -44,7 +64,10 @@ namespace Tests.PG5Controls
                 motor.ValidateMethod = (ref object value, object tag, int index, bool modified) => (string)value == "" ? "Name missing" : null;
                 list.Items[0].Focused = true;
                 list.BeginEditing(null, 0);
+                list.GetEditControl().Text = "";
+                int emptyEditor = DarkPixelsOnScreen(list.GetEditControl());
                 list.GetEditControl().Text = "Pump";
+                Assert.True(DarkPixelsOnScreen(list.GetEditControl()) > emptyEditor, "the typed text shows");
                 Assert.True(list.EndEditing(true));
                 Assert.Equal("Pump", motor.Text);
                 list.BeginEditing("", -1);
