@@ -151,6 +151,28 @@ namespace Tests.PG5Controls
         }
 
         [Fact]
+        public void TextThatFillsTheAreaOnThePrinter_IsSplitNotRefused()
+        {
+            // Refused on a fresh page, the text is dropped with "Too much data to fit on one page".
+            PrintPrimitiveText text = new PrintPrimitiveText(string.Join(" ", Enumerable.Repeat("Motor pump probe", 100)), new Font("DejaVu Sans", 9f));
+            List<float> refused = new List<float>();
+            System.Drawing.Printing.PrintDocument printer = new System.Drawing.Printing.PrintDocument { PrintController = new StandardPrintController() };
+            printer.PrintPage += (sender, e) =>
+            {
+                for (float height = 100; height < 200; height += 0.37f)
+                {
+                    DrawWithinBounds fit;
+                    text.OnBeginDraw();
+                    text.CalculateHeight(null, e.Graphics, new RectangleF(0, 0, 600, height), out fit);
+                    if (fit == DrawWithinBounds.NotFit)
+                        refused.Add(height);
+                }
+            };
+            printer.Print();
+            Assert.Empty(refused);
+        }
+
+        [Fact]
         public void PrintDialog_PrintsEveryPageOnThePrinter()
         {
             Manager manager = new Manager();

@@ -45,9 +45,12 @@ namespace ElveRo.PG5.Printing
 			if (!string.IsNullOrEmpty(_overflowText))
 			{
 				SizeF size = graphics.MeasureString(_overflowText, _printFont, elementBounds.Size, _stringFormat, out charactersFitted, out linesFitted);
+				// Mono's printer measures the lines that fill the area rounded up to the whole
+				// unit, so the measure is compared with the area rounded up the same way.
+				float areaHeight = (float)System.Math.Ceiling(elementBounds.Size.Height);
 				// Everything that remains fits, so it is printed whole and the overflow is kept
 				// for the next pass.
-				if ((charactersFitted == _overflowText.Length) && (size.Height < elementBounds.Size.Height))
+				if ((charactersFitted == _overflowText.Length) && (size.Height <= areaHeight))
 				{
 					_printText = _overflowText;
 					height = size.Height;
@@ -56,7 +59,7 @@ namespace ElveRo.PG5.Printing
 				{
 					// Only a partial fit of at least one line splits the text; otherwise NotFit
 					// lets the caller move to the next page.
-					if ((charactersFitted < _overflowText.Length) && (linesFitted > 0) && (size.Height < elementBounds.Size.Height))
+					if ((charactersFitted < _overflowText.Length) && (linesFitted > 0) && (size.Height <= areaHeight))
 					{
 						elementWithinBounds = DrawWithinBounds.PartialFit;
 						// One fewer character than fitted is printed, while the remainder starts
