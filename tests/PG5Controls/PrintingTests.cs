@@ -95,8 +95,9 @@ namespace Tests.PG5Controls
                 Preview(preview => { DialogDriver.Field<ToolStripButton>(preview, "buttonNext").PerformClick(); return true; }),
                 Preview(preview =>
                 {
-                    pages = DialogDriver.Field<ToolStripLabel>(preview, "labelPage").Text;
-                    labelPixels = DarkPixels(DialogDriver.Field<ToolStripLabel>(preview, "labelPage"));
+                    ToolStripLabel label = DialogDriver.Field<ToolStripLabel>(preview, "labelPage");
+                    pages = label.Text;
+                    labelPixels = DarkPixels(label);
                     return true;
                 }),
                 Preview(preview =>
