@@ -41,8 +41,11 @@ namespace Tests.PG5Controls
             {
                 editor.Show();
                 editor.AutoEvaluate = true;
-                DialogDriver.Field<TextBox>(editor, "textBoxFormat").Text = "%original%[";
-                Assert.Equal("Motor_1", values[0].ResultValue);
+                foreach (string typed in new[] { "%original%[", "$lpad(%original%[" })
+                {
+                    DialogDriver.Field<TextBox>(editor, "textBoxFormat").Text = typed;
+                    Assert.Equal("Motor_1", values[0].ResultValue);
+                }
             }
         }
 

@@ -174,10 +174,18 @@ namespace Tests.PG5Controls
         }
 
         [Fact]
-        public void PrintDialog_PrintsEveryPageOnThePrinter()
+        public void PrintDialog_AfterAPreview_PrintsEveryPageOnThePrinter()
         {
             Manager manager = new Manager();
             Assert.True(manager.PrinterInstalled(false), "a printer (CUPS PDF printer) is needed");
+            using (Form parent = new Form())
+            using (new DialogDriver(Preview(preview => { preview.Close(); return true; })))
+            {
+                manager.ShowPrintPreview(parent);
+            }
+            // The preview draws at the screen's resolution, the printer at its own.
+            List<float> resolutions = new List<float>();
+            manager.Document.PrintPage += (sender, e) => resolutions.Add(e.Graphics.DpiX);
             using (new DialogDriver(() =>
             {
                 Form dialog = DialogDriver.Open<Form>();
@@ -190,6 +198,7 @@ namespace Tests.PG5Controls
                 manager.ShowPrintDialog();
             }
             Assert.True(manager.Document.CurrentPageNumber >= 2);
+            Assert.True(resolutions.Count >= 2 && resolutions.All(dpi => dpi > 96), string.Join(",", resolutions));
         }
     }
 }

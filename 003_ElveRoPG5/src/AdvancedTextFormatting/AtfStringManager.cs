@@ -309,6 +309,12 @@ namespace ElveRo.PG5.AdvancedTextFormatting
                                 while (index < atfString.Length)
                                 {
                                     List<Object> param = EvaluateAtfString(ref atfString, ref index, true);
+                                    // An argument that ends in a bracket leaves the whole
+                                    // template without a compiled form yet.
+                                    if (param == null)
+                                    {
+                                        return null;
+                                    }
                                     funcParams.Add(param);
                                     // The character just before index is the comma or parenthesis
                                     // that ended the argument, telling whether more arguments

@@ -13,6 +13,7 @@ namespace ElveRo.PG5.Printing
 	{
 		private IPrintManager printManager;
 		private System.Drawing.Printing.PrintDocument document;
+		private PrintController documentController;
 		private int pageCount;
 
 		private ToolStrip toolStrip;
@@ -68,11 +69,21 @@ namespace ElveRo.PG5.Printing
 			set
 			{
 				document = value;
+				// Mono's preview renders into a controller of its own only when the document's is no status
+				// dialog controller, and leaves it on the document: the document's own comes back on closing.
+				documentController = document.PrintController;
+				document.PrintController = new StandardPrintController();
 				document.BeginPrint += delegate { pageCount = 0; };
 				document.PrintPage += delegate { pageCount++; };
 				document.EndPrint += delegate { UpdatePageLabel(); };
 				previewControl.Document = document;
 			}
+		}
+
+		protected override void OnFormClosed(FormClosedEventArgs e)
+		{
+			document.PrintController = documentController;
+			base.OnFormClosed(e);
 		}
 
 		/// <summary>
