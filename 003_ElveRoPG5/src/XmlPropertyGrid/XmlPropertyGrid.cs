@@ -494,10 +494,19 @@ namespace ElveRo.PG5.XmlPropertyGrid
 			GridItem selected = property_Grid.SelectedGridItem;
 			property_Grid.SelectedObject = objectProperties;
 			// The table is the same object after each refresh, and Mono's grid ignores it set
-			// again: the rows are read anew, and the row selected before stays selected.
-			property_Grid.Refresh();
-			if (selected != null)
-				SelectGridItem(selected.Label);
+			// again: the rows are read anew, and the row selected before stays selected. A value
+			// typed into the grid is still being committed here: the rows are read once the grid
+			// has finished, so that its editor stays on the row.
+			MethodInvoker refresh = delegate
+			{
+				property_Grid.Refresh();
+				if (selected != null)
+					SelectGridItem(selected.Label);
+			};
+			if (property_Grid.IsHandleCreated)
+				property_Grid.BeginInvoke(refresh);
+			else
+				refresh();
 		}
 		/// <summary>
 		/// Property value has been changed.
