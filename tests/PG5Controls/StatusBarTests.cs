@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using StatusBar = ElveRo.PG5.StatusBarControl.StatusBar;
 using Xunit;
@@ -24,22 +23,6 @@ namespace Tests.PG5Controls
             }
         }
 
-        [DllImport("libX11")]
-        private static extern IntPtr XOpenDisplay(IntPtr displayName);
-        [DllImport("libX11")]
-        private static extern bool XkbLockModifiers(IntPtr display, uint deviceSpec, uint affect, uint values);
-        [DllImport("libX11")]
-        private static extern int XSync(IntPtr display, bool discard);
-
-        /// <summary>
-        /// Locks or unlocks the X keyboard's Caps Lock (the Lock modifier), as the key does.
-        /// </summary>
-        private static void SetCapsLock(IntPtr display, bool on)
-        {
-            XkbLockModifiers(display, 0x100, 2, on ? 2u : 0u);
-            XSync(display, false);
-        }
-
         [Fact]
         public void SetMessage_ShowsTheTextInRedForAnError_LockKeysPolledOnIdle()
         {
@@ -61,8 +44,8 @@ namespace Tests.PG5Controls
                 Assert.Equal(Control.IsKeyLocked(Keys.NumLock) ? "NUM" : "", bar.Panels[2].Text);
 
                 // Mono on X11 does not know a lock toggled outside its windows; the bar reads the keyboard's lights.
-                IntPtr display = XOpenDisplay(IntPtr.Zero);
-                SetCapsLock(display, true);
+                IntPtr display = XServer.Open();
+                XServer.SetCapsLock(display, true);
                 try
                 {
                     Application.RaiseIdle(EventArgs.Empty);
@@ -70,7 +53,7 @@ namespace Tests.PG5Controls
                 }
                 finally
                 {
-                    SetCapsLock(display, false);
+                    XServer.SetCapsLock(display, false);
                 }
                 Application.RaiseIdle(EventArgs.Empty);
                 Assert.Equal("", bar.Panels[1].Text);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
-using System.Runtime.InteropServices;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -105,24 +104,12 @@ namespace Tests.PG5Controls
             Assert.Equal("7", Value("count"));
         }
 
-        [DllImport("libX11")]
-        private static extern IntPtr XOpenDisplay(IntPtr displayName);
-        [DllImport("libX11")]
-        private static extern byte XKeysymToKeycode(IntPtr display, IntPtr keysym);
-        [DllImport("libX11")]
-        private static extern int XSync(IntPtr display, bool discard);
-        [DllImport("libXtst.so.6")]
-        private static extern int XTestFakeKeyEvent(IntPtr display, uint keycode, bool isPress, IntPtr delay);
-        [DllImport("libXtst.so.6")]
-        private static extern int XTestFakeMotionEvent(IntPtr display, int screen, int x, int y, IntPtr delay);
-
         [Fact]
         public void SameRowTypedTwiceWithReturn_TakesBothTimes()
         {
             // Keys pressed on the X server, with the pointer over the grid, reach the grid as the user's do.
-            IntPtr display = XOpenDisplay(IntPtr.Zero);
-            Point inside = grid.PointToScreen(new Point(grid.Width / 2, grid.Height - 5));
-            XTestFakeMotionEvent(display, -1, inside.X, inside.Y, IntPtr.Zero);
+            IntPtr display = XServer.Open();
+            XServer.MovePointer(display, grid.PointToScreen(new Point(grid.Width / 2, grid.Height - 5)));
             Select("count");
             Func<Control, IEnumerable<Control>> all = null;
             all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
@@ -142,13 +129,7 @@ namespace Tests.PG5Controls
                 // As a click on the selected row does, the row's editor takes the keys.
                 editor.Focus();
                 // End, BackSpace, the digit, Return
-                foreach (int keysym in new[] { 0xff57, 0xff08, typed[edit++][0], 0xff0d })
-                {
-                    uint keycode = XKeysymToKeycode(display, (IntPtr)keysym);
-                    XTestFakeKeyEvent(display, keycode, true, IntPtr.Zero);
-                    XTestFakeKeyEvent(display, keycode, false, IntPtr.Zero);
-                }
-                XSync(display, false);
+                XServer.Press(display, 0xff57, 0xff08, typed[edit++][0], 0xff0d);
             };
             timer.Start();
             Application.Run(form);
