@@ -86,6 +86,7 @@ namespace EasyUpdate
         {
           m_options = null;
         }
+        m_zipFileChanged = true;
 
         if (m_options != null)
         {
@@ -368,6 +369,7 @@ namespace EasyUpdate
 
       ZipFile zip = null;
       m_pcdFilename = null;
+      this.m_memstream = null;
       IntPtr up = IntPtr.Zero;
       try
       {
@@ -624,7 +626,22 @@ namespace EasyUpdate
 
       if (this.m_options != null)
       {
+        if (!this.m_options.Encrypted)
+        {
+          m_factory = false;
+        }
+        if (!m_factory)
+        {
+          m_options.WebServerPassword = m_options.FtpPassword = m_options.FtpUser = string.Empty;
+        }
+        else
+        {
+          m_options.FtpUser = "root";
+          m_options.FtpPassword = "<factory-ftp-password>";
+          m_options.WebServerPassword = string.Empty;
+        }
         this.chkFactoryReset.Visible = this.IsFactoryResetAvailable();
+        this.chkFactoryReset.Checked = this.m_factory;
         if (!string.IsNullOrEmpty(this.m_strHostName))
         {
           this.commType.Text = "TCP/IP";

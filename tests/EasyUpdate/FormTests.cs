@@ -84,5 +84,27 @@ namespace Tests.EasyUpdate
             Assert.True(factoryBox);
             Assert.Equal(Packages.Program, File.ReadAllBytes(Packages.Uploaded(Path.Combine(dir, "pcd"))));
         }
+
+        [Fact]
+        public void APackageTypedInAfterAnInstallIsLoadedAndRefusedWithoutAProgram()
+        {
+            var empty = Packages.Write(Path.Combine(dir, "e.saiaupd"), withSprg: false, password: "Pkg-Pw1");
+            string title = null;
+            Run("Pkg-Pw1", "-factory",
+                form => DialogDriver.Click<MainForm>("btnInstall"),
+                form => DialogDriver.Answer("Yes"),
+                form => DialogDriver.Answer("OK"),
+                form => { DialogDriver.Field<TextBox>(form, "tbFileName").Text = empty; return true; },
+                form => DialogDriver.Field<Button>(form, "btnInstall").Enabled && DialogDriver.Click<MainForm>("btnInstall"),
+                form => DialogDriver.Answer("Yes"),
+                form =>
+                {
+                    var box = DialogDriver.Open<Form>();
+                    title = box?.Text;
+                    return DialogDriver.Answer("OK");
+                });
+
+            Assert.Equal("Error processing file", title);
+        }
     }
 }
