@@ -79,7 +79,7 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
         {
             for (int j = 0; j < fnpart.Length; j++ )
             {
-                if (fnpart[j] != devtype[j] && fnpart[j] != 'x')
+                if (j >= devtype.Length || (fnpart[j] != devtype[j] && fnpart[j] != 'x'))
                     return false;
             }
             return true;
