@@ -21,6 +21,11 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard.FIleHandlers
         public override Object ReadJson(JsonReader reader, Type objectType, Object existingValue, JsonSerializer serializer)
         {
             JToken token = JToken.Load(reader);
+            // A null address keeps the value the object already holds, as a missing one does.
+            if (token.Type == JTokenType.Null)
+            {
+                return existingValue;
+            }
             // Text that is not an address makes Parse throw, which ends the whole deserialization.
             return IPAddress.Parse(token.Value<String>());
         }
