@@ -98,7 +98,7 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard.Helpers
 
             var j = 0;
 
-            for (var i = 0; i < devType.Length; i++)
+            for (var i = 0; i < _deviceType.Length && j < devType.Length; i++)
             {
                 if (_deviceType[i] == '*')
                     return true;
@@ -106,13 +106,13 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard.Helpers
                 if (devType[j] == '.')
                     j++;
 
-                if (_deviceType[i] != devType[j++] && _deviceType[i] != 'x')
+                if (j >= devType.Length || (_deviceType[i] != devType[j++] && _deviceType[i] != 'x'))
                 {
                     return false;
                 }
             }
 
-            return true;
+            return j >= devType.Length;
         }
     }
 }
