@@ -189,7 +189,7 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
             // check all the 3 elements if they keep valid version values
             if (!UInt32.TryParse(vers[0], out version._major)) return false;
             // A string must contain at least major and minor; build is optional.
-            if (!UInt32.TryParse(vers[1], out version._minor)) return false;
+            if (vers.Length < 2 || !UInt32.TryParse(vers[1], out version._minor)) return false;
             if (vers.Length > 2 && !UInt32.TryParse(vers[2], out version._build)) return false;
 
             return true;
