@@ -60,6 +60,7 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
         {
             get 
             {
+                if (_webProjectInfo == null) return null;
                 object dpath = _webProjectInfo.GetValue(DeploymentInfoHandler.Fields.DevicePath);
                 if (dpath == null) return null;
                 string devicePath = dpath.ToString();
