@@ -76,6 +76,7 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
             if (!File.Exists(jsonfile))
                 return false;
 
+            Device previousDevice = _pg5Device;
             try
             {
                 // Load device settings
@@ -102,6 +103,7 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
             }
             catch
             {
+                _pg5Device = previousDevice;
             }
             // Returns true even when reading fails; Restored tells whether the settings were
             // applied.

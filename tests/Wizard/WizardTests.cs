@@ -73,6 +73,9 @@ namespace Tests.Wizard
 
             _project.Write("Dev1/Dev1.lanverex5pc", "[Device]\nName=Dev1\n");
             Assert.Equal(Codes.MissingVersion, ErrorOf(() => Start(_project.DeviceFile)));
+
+            _project.Write("Dev1/Dev1.lanverex5pc", "[Device]\nPG5Version=V2\nName=Dev1\n");
+            Assert.Equal(Codes.NotSupportedVersion, ErrorOf(() => Start(_project.DeviceFile)));
         }
 
         [Fact]
@@ -119,6 +122,9 @@ namespace Tests.Wizard
             firmware.FileName = WriteFirmware("pcd1.m2160_fw.blk", "PCD1M2160*");
             Assert.Equal(Codes.InvalidFw, ErrorOf(() => firmware.Validate()));
             firmware.FileName = WriteFirmware("release_firmware.blk", "PCD3M55xx*");
+            Assert.True(firmware.Validate());
+            // A name part longer than the type, and a header type without a star.
+            firmware.FileName = WriteFirmware("pcd3.m5540c0_fw.blk", "PCD3M5540");
             Assert.True(firmware.Validate());
 
             firmware.FileName = Path.Combine(_project.Root, "missing.blk");
@@ -221,6 +227,25 @@ namespace Tests.Wizard
             Assert.Equal(IPAddress.Parse("10.0.0.7"), restored.ConnectionSettings.Host);
             Assert.Equal(Device.Medias.M1_FLASH, restored.ConnectionSettings.TargetMedia);
             Assert.True(restored.ConnectionSettings.DownloadUserDb);
+        }
+
+        [Fact]
+        public void EuwWithANullHostOrNoDeviceIsRestoredOrLeftAside()
+        {
+            WizardManager manager = Start(_project.DeviceFile);
+            SelectAllSources(manager.Pg5Device).SetHostAddress("10.0.0.7");
+            Assert.True(manager.SaveSettings());
+            string euw = Path.ChangeExtension(_project.DeviceFile, ".euw");
+            File.WriteAllText(euw, File.ReadAllText(euw).Replace("\"10.0.0.7\"", "null"));
+
+            WizardManager next = Start(_project.DeviceFile);
+            Assert.True(next.Restored);
+            Assert.Equal(IPAddress.Loopback, next.Pg5Device.ConnectionSettings.Host);
+
+            File.WriteAllText(euw, "null");
+            next = Start(_project.DeviceFile);
+            Assert.False(next.Restored);
+            Assert.Equal("Dev1", next.Pg5Device.Name);
         }
     }
 }
