@@ -392,8 +392,11 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
         //! \brief event handler for device text changed
         private void txPG5Device_TextChanged(object sender, EventArgs e)
         {
-            // Every text change tries to load the device. updateDevicePageControls writes FileName
-            // back into this box, which raises this handler again only if the text differs.
+            // A text change tries to load the device once the text names an existing file.
+            // updateDevicePageControls writes FileName back into this box, which raises this
+            // handler again only if the text differs.
+            if (!File.Exists(txPG5Device.Text))
+                return;
             setDevice(txPG5Device.Text);
         }
 
