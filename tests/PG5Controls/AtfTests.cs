@@ -50,13 +50,13 @@ namespace Tests.PG5Controls
         }
 
         [Fact]
-        public void Template_QuotedTextUnknownMetaAndFunctionStayLiteral()
+        public void Template_QuotedTextBracketUnknownMetaAndFunctionStayLiteral()
         {
             AtfObjectValue[] values = { new AtfObjectValue("Motor", null, true) };
-            AtfStringManager manager = new AtfStringManager("'%original%' $lpad(%original%,7,-) %unknown% $nofunc(1) '' 'open", values,
+            AtfStringManager manager = new AtfStringManager("'%original%' $lpad(%original%,7,-) %unknown% $nofunc(1) %original%[A] '' 'open", values,
                 new[] { AtfMetaData.AtfMetaOrignialValue("name") });
             manager.EvaluatValue();
-            Assert.Equal("%original% --Motor %unknown% $nofunc(1) ' 'open", values[0].ResultValue);
+            Assert.Equal("%original% --Motor %unknown% $nofunc(1) Motor[A] ' 'open", values[0].ResultValue);
         }
     }
 }

@@ -353,19 +353,22 @@ namespace ElveRo.PG5.AdvancedTextFormatting
                     #region case '['
                     case '[': 
                         keyString = new StringBuilder();
-                        // This branch skips the character after the bracket and adds nothing for
-                        // the bracket itself.
-                        if (++index >= atfString.Length)
+                        // A doubled bracket gives a dollar sign; a single bracket is kept as
+                        // literal text. A template ending in a bracket is not complete yet.
+                        if (index >= atfString.Length)
                         {
                             return null;
                         }
                         c = atfString[index];
                         if (c == '[')
                         {
+                            index++;
                             keyString.Append('$');
+                            atfStringCompiled.Add(keyString.ToString());
                         }
                         else
                         {
+                            keyString.Append('[');
                             if (keyString.Length > 0)
                             {
                                 atfStringCompiled.Add(keyString.ToString());
