@@ -34,11 +34,11 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
                 return true;
 
             // Set S-Bus port
-            switch (sbusParameters.iPort)
+            switch (sbusParameters.bSerialUsed ? sbusParameters.iPort : (modemParameters.iModemPort == 1 ? 1 : -1))
             {
                 // S-Bus port 0 is configured whether or not a modem is used. The modem itself is
-                // only set up when S-Bus is on port 1, so a modem on any other port is never
-                // configured here.
+                // only set up in case 1, which S-Bus on port 1 or, with S-Bus off, a modem on
+                // port 1 selects; a modem on any other port is never configured here.
                 case 0:    // PGU port							
                     bResult = DevTool.SetStringProperty("onboardcomms", "rs232", "serialsbus", "enabledserialsbus", "1");
                     bResult &= SetSerialTiming("onboardcomms", "rs232", sbusParameters.timing);
@@ -497,7 +497,7 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
                 return true;
 
             // Set S-Bus port
-            switch (sbusParameters.iPort)
+            switch (sbusParameters.bSerialUsed ? sbusParameters.iPort : (modemParameters.iModemPort == 1 ? 1 : -1))
             {
                 case 0:    // PGU port							
                     bResult &= DevTool.SetStringProperty("onboardcomms", "rs232rs485", "serialsbus", "enabledserialsbus", "1");
@@ -579,7 +579,7 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
                 return true;
 
             // Set S-Bus port
-            switch (sbusParameters.iPort)
+            switch (sbusParameters.bSerialUsed ? sbusParameters.iPort : ((modemParameters.iModemPort == 1 || modemParameters.iModemPort == 2) ? modemParameters.iModemPort : -1))
             {
                 case 0:    // PGU port							
                     bResult &= DevTool.SetStringProperty("onboardcomms", "rs232rs485", "serialsbus", "enabledserialsbus", "1");
@@ -612,10 +612,6 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
                                 objectManager.SetObjectInSlotNode(DevTool.GetSlotObject("onboardcomms", "socketA"), "pcd7.commsmodule.pcd7f120");
                             }
 
-                            // This call runs on every branch above, so the modeminterface object
-                            // placed into socketA for a T8 modem is replaced by pcd7f120 before
-                            // SetModem runs.
-                            objectManager.SetObjectInSlotNode(DevTool.GetSlotObject("onboardcomms", "socketA"), "pcd7.commsmodule.pcd7f120");
                             bResult &= SetModem("onboardcomms", "socketA", modemParameters);
                             bResult &= SetSerialTiming("onboardcomms", "socketA", modemParameters.timing);
                         }
