@@ -38,8 +38,9 @@ namespace ElveRo.PG5.DeviceConfigurationConversion {
 
             // On this model the modem is handled only inside the S-Bus port cases. A modem is
             // placed only when S-Bus selects socket A or B1 and the modem port matches that
-            // socket. With a different modem port the call fails instead.
-            switch (pgu.iPort) {
+            // socket. With a different modem port the call fails instead. When S-Bus is off,
+            // a modem on socket A or B1 selects its own case; any other modem port fails.
+            switch (pgu.bSerialUsed ? pgu.iPort : ((modem.iModemPort == 1 || modem.iModemPort == 2) ? modem.iModemPort : -1)) {
                 case 0 : // onboard port
                     returnCode &= DevTool.SetStringProperty("onboardcomms",
                         "rs232rs485", "serialsbus", "enabledserialsbus", "1");
