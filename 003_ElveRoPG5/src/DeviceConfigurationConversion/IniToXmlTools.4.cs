@@ -244,9 +244,8 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
 				{
 					objectManager.SetObjectInSlotNode(DevTool.GetSlotObject("onboardslots", SlotNameFromPort), "pcd2.commsmodule.pcd2f2150f110");
 					bOk &= DevTool.SetStringProperty("onboardslots", SlotNameFromPort, "mstp", "mstpport", GatewayPortStr);
-					// This writes mstp2 under the property name "mstpport", unlike the 1x0 case,
-					// which uses "mstpport2".
-					bOk &= DevTool.SetStringProperty("onboardslots", SlotNameFromPort, "mstp2", "mstpport", iSBusPortStr);
+					// As in the 1x0 case, mstp2 is written under the property name "mstpport2".
+					bOk &= DevTool.SetStringProperty("onboardslots", SlotNameFromPort, "mstp2", "mstpport2", iSBusPortStr);
 				}
 				else
 				{
