@@ -12,6 +12,34 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
 	{
 		#region PCD3M9x
 		/// <summary>
+		/// Configures the modem alone on its own PCD3.M9x port (0 or 1).
+		/// </summary>
+		private static bool SetModem_PCD3M9x( ModemParameters modemParameters )
+		{
+			bool bResult = true;
+
+			switch( modemParameters.iModemPort )
+			{
+				case 0:
+					bResult &= SetModem( "onboardcomms", "rs232", modemParameters );
+					bResult &= SetSerialTiming( "onboardcomms", "rs232", modemParameters.timing );
+					break;
+
+				case 1:
+					objectManager.SetObjectInSlotNode( DevTool.GetSlotObject( "onboardcomms", "socketA" ), "pcd7.commsmodule.pcd7f121s" );
+					bResult &= SetModem( "onboardcomms", "socketA", modemParameters );
+					bResult &= SetSerialTiming( "onboardcomms", "socketA", modemParameters.timing );
+					break;
+
+				default:
+					Trace.WriteLineIf( 	ConfConvSwitch.TraceInfo, "Info : Invalid Modem port number '" + modemParameters.iModemPort.ToString() + "'" );
+					bResult = false;
+					break;
+			}
+
+			return bResult;
+		}
+		/// <summary>
 		/// Maps the older S-Bus and modem settings onto the PCD3.M9x ports. Port 0 is the built-in
 		/// RS232, port 1 is the socket A adapter and port 2 is the RS485 transceiver. A modem on a
 		/// port takes priority over serial S-Bus on it.
@@ -32,11 +60,23 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
 			// run after one fails, and the method returns false if any of them failed.
 			bool bResult = true;
 
+			// A modem on a port other than the S-Bus port is configured on its own.
+			bool bModemOnSBusPort = modemParameters.bModemUsed && serialSBusParameters.bSerialUsed
+			                        && modemParameters.iModemPort == serialSBusParameters.iPort;
+			if( modemParameters.bModemUsed && !bModemOnSBusPort )
+			{
+				bResult &= SetModem_PCD3M9x( modemParameters );
+			}
+			if( !serialSBusParameters.bSerialUsed )
+			{
+				return bResult;
+			}
+
 			switch( serialSBusParameters.iPort )
 			{
 				case 0:
 					// Builtin port
-					if( modemParameters.bModemUsed )
+					if( bModemOnSBusPort )
 					{
 						// Modem used on buildin port
 						if( modemParameters.iModemPort == 0 )
@@ -65,7 +105,7 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
 				// The module is placed in socket A before its properties are written, so the
 				// properties that follow land on that module. A modem gets the modem adapter and
 				// S-Bus alone gets the serial adapter.
-				if( modemParameters.bModemUsed )
+				if( bModemOnSBusPort )
 				{
 					// Modem used on adapter
 					if( modemParameters.iModemPort == 1 )
@@ -610,7 +650,7 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
 				{
 					objectManager.SetObjectInSlotNode( DevTool.GetSlotObject( "onboardslots", sSlot ), "pcd2.commsmodule.pcd2f2150f110" );
 					bResult &= DevTool.SetStringProperty( "onboardslots", sSlot, "mstp"                   , "mstpport"         , sLowPPortNumber );
-					bResult &= DevTool.SetStringProperty( "onboardslots", sSlot, "mstp2"                  , "mstp2"            , sHighPPortNumber );
+					bResult &= DevTool.SetStringProperty( "onboardslots", sSlot, "mstp2"                  , "mstpport2"        , sHighPPortNumber );
 				}
 				//
 				// Nothing used at LGW port - 1, so SBUS on LGW port - 1
