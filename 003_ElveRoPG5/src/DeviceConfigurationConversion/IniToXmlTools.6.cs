@@ -105,7 +105,7 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
 					bSuccess &= DevTool.SetStringProperty("onboardcomms", "socketB1", "gatewayserialsbus2", "enabledgatewayserialsbus2", "1");
 					bSuccess &= DevTool.SetStringProperty("onboardcomms", "socketB1", "timingserialsbus2", "breaklength2", serialGatewayParameters.sBreakLength);
 
-					bSuccess &= SetSerialTiming2("onboardcomms", "socketB2", serialGatewayParameters.timing);
+					bSuccess &= SetSerialTiming2("onboardcomms", "socketB1", serialGatewayParameters.timing);
 					break;
 					#endregion
 
@@ -245,7 +245,7 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
 					// Port 3 is the second channel of the socketB1 module, so it uses the channel
 					// 2 variant of the gateway setter.
 					bSuccess &= SetSerialGateway22("onboardcomms", "socketB1", serialGatewayParameters); 
-					bSuccess &= SetSerialTiming2("onboardcomms", "socketB2", serialGatewayParameters.timing);
+					bSuccess &= SetSerialTiming2("onboardcomms", "socketB1", serialGatewayParameters.timing);
 					break;
 				#endregion
 
@@ -620,7 +620,7 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
 					// BACnet MSTP with RS232 gateway
 					objectManager.SetObjectInSlotNode(DevTool.GetSlotObject("onboardslots", strSlotName), "pcd2.commsmodule.pcd2f2150f110");
 					bSuccess &= DevTool.SetStringProperty("onboardslots", strSlotName, "mstp", "mstpport", port1);
-					bSuccess &= DevTool.SetStringProperty("onboardslots", strSlotName, "mstp2", "mstp2", port2);
+					bSuccess &= DevTool.SetStringProperty("onboardslots", strSlotName, "mstp2", "mstpport2", port2);
 				}
 				else
 				{
