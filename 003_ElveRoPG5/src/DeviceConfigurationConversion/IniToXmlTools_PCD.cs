@@ -157,7 +157,7 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
             (DevTool.GetSlotObject("onboardslots", strSlotXmlNodeName), "pcd3.commsmodule.pcd3f215f110");
           // MS/TP puts its first instance on N-1 and its second on the S-Bus port.
           bRetOK &= DevTool.SetStringProperty("onboardslots", strSlotXmlNodeName, "mstp",         "mstpport",               strModemPortID);
-          bRetOK &= DevTool.SetStringProperty("onboardslots", strSlotXmlNodeName, "mstp2",        "mstpport",               strSBusPortID);
+          bRetOK &= DevTool.SetStringProperty("onboardslots", strSlotXmlNodeName, "mstp2",        "mstpport2",              strSBusPortID);
         }
 
         else
@@ -289,15 +289,15 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
         case 110: // SBUSPGU Port 1 : PCD3x110 
         case 120: // SBUSPGU Port 1 : PCD3x210 
         case 130: // SBUSPGU Port 1 : PCD3x110 
-          // The result of the port helper replaces bRetOK instead of being combined with it.
-          bRetOK = SetSBUSPGUOnPort1x0_PCD3 (serialSBusParamters.iPort, serialSBusParamters, modemParameters, bSBusGatewayUsed, iGatewayPort);
+          // The result of the port helper is combined with bRetOK so that earlier failures are kept.
+          bRetOK &= SetSBUSPGUOnPort1x0_PCD3 (serialSBusParamters.iPort, serialSBusParamters, modemParameters, bSBusGatewayUsed, iGatewayPort);
           break;
 
         case 101: // SBUSPGU Port 1 : PCD3x221 
         case 111: // SBUSPGU Port 1 : PCD3x121 
         case 121: // SBUSPGU Port 1 : PCD3x221 
         case 131: // SBUSPGU Port 1 : PCD3x121 
-          bRetOK = SetSBUSPGUOnPort1x1_PCD3 (serialSBusParamters.iPort, serialSBusParamters, modemParameters, bSBusGatewayUsed, iGatewayPort);
+          bRetOK &= SetSBUSPGUOnPort1x1_PCD3 (serialSBusParamters.iPort, serialSBusParamters, modemParameters, bSBusGatewayUsed, iGatewayPort);
           break;
 
         default  :
@@ -420,14 +420,14 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
         case 110: // SBUSPGU Port 1 : PCD3x110 
         case 120: // SBUSPGU Port 1 : PCD3x210 
         case 130: // SBUSPGU Port 1 : PCD3x110 
-          bRetOK = SetSBUSPGUOnPort1x0_PCD3 (serialSBusParamters.iPort, serialSBusParamters, modemParameters, bSBusGatewayUsed, iGatewayPort);
+          bRetOK &= SetSBUSPGUOnPort1x0_PCD3 (serialSBusParamters.iPort, serialSBusParamters, modemParameters, bSBusGatewayUsed, iGatewayPort);
           break;
 
         case 101: // SBUSPGU Port 1 : PCD3x221 
         case 111: // SBUSPGU Port 1 : PCD3x121 
         case 121: // SBUSPGU Port 1 : PCD3x221 
         case 131: // SBUSPGU Port 1 : PCD3x121 
-          bRetOK = SetSBUSPGUOnPort1x1_PCD3 (serialSBusParamters.iPort, serialSBusParamters, modemParameters, bSBusGatewayUsed, iGatewayPort);
+          bRetOK &= SetSBUSPGUOnPort1x1_PCD3 (serialSBusParamters.iPort, serialSBusParamters, modemParameters, bSBusGatewayUsed, iGatewayPort);
           break;
 
         default  :
@@ -552,14 +552,14 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
         case 110: // SBUSPGU Port 1 : PCD3x110 
         case 120: // SBUSPGU Port 1 : PCD3x210 
         case 130: // SBUSPGU Port 1 : PCD3x110 
-          bRetOK = SetSBUSPGUOnPort1x0_PCD3 (serialSBusParamters.iPort, serialSBusParamters, modemParameters, bSBusGatewayUsed, iGatewayPort);
+          bRetOK &= SetSBUSPGUOnPort1x0_PCD3 (serialSBusParamters.iPort, serialSBusParamters, modemParameters, bSBusGatewayUsed, iGatewayPort);
           break;
 
         case 101: // SBUSPGU Port 1 : PCD3x221 
         case 111: // SBUSPGU Port 1 : PCD3x121 
         case 121: // SBUSPGU Port 1 : PCD3x221 
         case 131: // SBUSPGU Port 1 : PCD3x121 
-          bRetOK = SetSBUSPGUOnPort1x1_PCD3 (serialSBusParamters.iPort, serialSBusParamters, modemParameters, bSBusGatewayUsed, iGatewayPort);
+          bRetOK &= SetSBUSPGUOnPort1x1_PCD3 (serialSBusParamters.iPort, serialSBusParamters, modemParameters, bSBusGatewayUsed, iGatewayPort);
           break;
 
         default  :
@@ -672,14 +672,14 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
         case 110: // SBUSPGU Port 1 : PCD3x110 
         case 120: // SBUSPGU Port 1 : PCD3x210 
         case 130: // SBUSPGU Port 1 : PCD3x110 
-          bRetOK = SetSBUSPGUOnPort1x0_PCD3 (serialSBusParamters.iPort, serialSBusParamters, modemParameters, bSBusGatewayUsed, iGatewayPort);
+          bRetOK &= SetSBUSPGUOnPort1x0_PCD3 (serialSBusParamters.iPort, serialSBusParamters, modemParameters, bSBusGatewayUsed, iGatewayPort);
           break;
 
         case 101: // SBUSPGU Port 1 : PCD3x221 
         case 111: // SBUSPGU Port 1 : PCD3x121 
         case 121: // SBUSPGU Port 1 : PCD3x221 
         case 131: // SBUSPGU Port 1 : PCD3x121 
-          bRetOK = SetSBUSPGUOnPort1x1_PCD3 (serialSBusParamters.iPort, serialSBusParamters, modemParameters, bSBusGatewayUsed, iGatewayPort);
+          bRetOK &= SetSBUSPGUOnPort1x1_PCD3 (serialSBusParamters.iPort, serialSBusParamters, modemParameters, bSBusGatewayUsed, iGatewayPort);
           break;
 
         default  :
@@ -706,9 +706,10 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
 
       bool bRetOK = true;
 
-      // This family switches on the S-Bus port alone. A modem is configured only inside cases 0
-      // and 1, and only when its port equals that case. Otherwise it is reported as invalid.
-      switch(serialSBusParamters.iPort)
+      // This family switches on the S-Bus port, or with S-Bus off on the modem port. A modem is
+      // configured only inside cases 0 and 1, and only when its port equals that case. Otherwise
+      // it is reported as invalid.
+      switch(serialSBusParamters.bSerialUsed ? serialSBusParamters.iPort : ((modemParameters.iModemPort == 0 || modemParameters.iModemPort == 1) ? modemParameters.iModemPort : -1))
       {
         case 0:// SBUSPGU RS232
           // The modem takes precedence over S-Bus on the same port. When a modem is configured
