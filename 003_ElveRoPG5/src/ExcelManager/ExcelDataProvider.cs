@@ -179,6 +179,7 @@ namespace ElveRo.PG5.ExcelManager
             if(!RegexTableAndColumnChars.IsMatch(worksheet)) throw new AdoNetProviderException(string.Format(InvalidTableName, worksheet));
 
             _nbColumns = nbColums;
+            _isHeaderOverWritten = false;
             _headers = new List<string>();
             // Generated headers follow the provider's F1..Fn naming, which GetReplacingHeaderQuery
             // later addresses by name.
@@ -237,12 +238,13 @@ namespace ElveRo.PG5.ExcelManager
             if (HasNullEntries(row)) ReplaceNullEntries(row, string.Empty);
 
             // The first write to a sheet without a header overwrites the placeholder header row
-            // through an UPDATE; every later write appends through an INSERT.
+            // through an UPDATE, or appends when no such row exists; every later write appends
+            // through an INSERT.
             var query = !_firstRowIsHeader && !_isHeaderOverWritten ?
                               GetReplacingHeaderQuery(worksheet, row) :
                                GetInsertQuery(worksheet, row);
 
-            ExecuteQuery(query);
+            if (ExecuteCountQuery(query) < 1) ExecuteQuery(GetInsertQuery(worksheet, row));
             _isHeaderOverWritten = true;
         }
 
@@ -251,10 +253,13 @@ namespace ElveRo.PG5.ExcelManager
             var arrayParamHolder = new string[row.Count];
             for (var i = 0; i < arrayParamHolder.Length; i++) arrayParamHolder[i] = string.Format("F{0}=?", i + 1);
             var paramsHolder = string.Join(", ", arrayParamHolder);
-            var cmd = new OleDbCommand(string.Format("Update [{0}] set {1}", RemoveEndingDollar(worksheet), paramsHolder), _connOleDd);
+            var arrayFilter = new string[row.Count];
+            for (var i = 0; i < arrayFilter.Length; i++) arrayFilter[i] = string.Format("F{0}=?", i + 1);
+            var cmd = new OleDbCommand(string.Format("Update [{0}] set {1} where {2}", RemoveEndingDollar(worksheet), paramsHolder, string.Join(" and ", arrayFilter)), _connOleDd);
             // OLE DB parameters are matched to '?' by position, so they need no names; the order
             // of the row is what counts.
             foreach (var str in row) cmd.Parameters.AddWithValue(null, str);
+            for (var i = 0; i < arrayFilter.Length; i++) cmd.Parameters.AddWithValue(null, string.Format("F{0}", i + 1));
 
             return cmd;
         }
@@ -313,6 +318,18 @@ namespace ElveRo.PG5.ExcelManager
             try
             {
                 cmd.ExecuteNonQuery();
+            }
+            catch (Exception ex)
+            {
+                throw new AdoNetProviderException(ex.Message, ex);
+            }
+        }
+
+        static int ExecuteCountQuery(OleDbCommand cmd)
+        {
+            try
+            {
+                return cmd.ExecuteNonQuery();
             }
             catch (Exception ex)
             {
