@@ -2489,15 +2489,15 @@ namespace ElveRo.PG5 {
                     return true;
                 }
 
-                if (textAreEqual && OnValueChanging != null) {
+                if (!textAreEqual && OnValueChanging != null) {
                     PropertyChangingCancelEventArgs args = new PropertyChangingCancelEventArgs(text);
                     OnValueChanging(this, args);
                     if (args.Cancel) {
                         return false;
                     }
                 }
-                if (commentAreEqual && OnCommentChanging != null) {
-                    PropertyChangingCancelEventArgs args = new PropertyChangingCancelEventArgs(text);
+                if (!commentAreEqual && OnCommentChanging != null) {
+                    PropertyChangingCancelEventArgs args = new PropertyChangingCancelEventArgs(comment);
                     OnCommentChanging(this, args);
                     if (args.Cancel) {
                         return false;
@@ -2510,10 +2510,10 @@ namespace ElveRo.PG5 {
                 _text = text;
                 _comment = comment;
 
-                if (OnValueChanged != null) {
+                if (!textAreEqual && OnValueChanged != null) {
                     OnValueChanged(this, oldValues);
                 }
-                if (OnCommentChanged != null) {
+                if (!commentAreEqual && OnCommentChanged != null) {
                     OnCommentChanged(this, oldComment);
                 }
                 return true;
