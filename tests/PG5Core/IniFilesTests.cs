@@ -36,6 +36,17 @@ namespace Tests.PG5Core
         }
 
         [Fact]
+        public void IniStructure_SpacesAroundEquals_AreTrimmed_IniFileExValue_AsksAboutTheChangedPart()
+        {
+            Assert.Equal("1234", IniStructure.InterpretIni(new[] { "[Pcd]", "SystemID = 1234" }).GetValue("Pcd", "SystemID"));
+
+            IniFileEx.Value value = new IniFileEx.Value("1", "c");
+            value.OnValueChanging += (sender, e) => e.Cancel = true;
+            Assert.False(value.SetValue("2", "c"));
+            Assert.Equal("1", value.Text);
+        }
+
+        [Fact]
         public void IniStructure_KeyBeforeAnyCategory_RejectsTheFile()
         {
             Assert.Null(IniStructure.InterpretIni(new[] { "SystemID=1", "[Pcd]" }));

@@ -355,7 +355,7 @@ namespace ElveRo.PG5.IniHandler
 							Trace.WriteLineIf( Ini_Global.IniSwitch.TraceInfo, string.Format("Info : The line '{0}' is not valid.", sIniData[i]) );
 						// Duplicate or otherwise rejected keys are ignored silently, as the
 						// AddValue result is not checked.
-						if ( !string.IsNullOrEmpty( sKeyInfo[0] ) && sKeyInfo.Length>=2 ) iniData.AddValue( sCat, sKeyInfo[0], sKeyInfo[1] );
+						if ( !string.IsNullOrEmpty( sKeyInfo[0] ) && sKeyInfo.Length>=2 ) iniData.AddValue( sCat, sKeyInfo[0].Trim(), sKeyInfo[1].Trim() );
 						break;
 					}
 					// A line starting with '[' but not ending with ']', or shorter than three
