@@ -102,9 +102,9 @@ namespace ElveRo.PG5.Printing
                 else if (charFitted < _overflowText.Length && linesFitted > 0 && layoutSize.Height < textArea.Height)
                 {
                     elementWithinBounds = DrawWithinBounds.PartialFit;
-                    // The printed part stops one character short of charFitted while the remainder
-                    // starts at charFitted, so that character is on neither page.
-                    _printText = _overflowText.Substring(0, charFitted - 1);
+                    // The printed part ends at charFitted and the remainder starts at charFitted,
+                    // so each character is on exactly one page.
+                    _printText = _overflowText.Substring(0, charFitted);
 					_overflowText = _overflowText.Substring(charFitted);
                     height = layoutSize.Height;
                 }
