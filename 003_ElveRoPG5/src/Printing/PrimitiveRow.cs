@@ -49,9 +49,11 @@ namespace ElveRo.PG5.Printing
                 // Each measurement restarts the cell from its full text, so a row is never split
                 // across pages.
                 cell.OnBeginDraw();
-                // Every cell writes the same out value, so only the last cell's fit reaches the
-                // caller.
-                cell.CalculateHeight(document, graphics, elementBounds, out elementWithinBounds);
+                // A cell that does not fully fit moves the whole row to the next page.
+                DrawWithinBounds cellWithinBounds;
+                cell.CalculateHeight(document, graphics, elementBounds, out cellWithinBounds);
+                if (cellWithinBounds != DrawWithinBounds.FullFit)
+                    elementWithinBounds = DrawWithinBounds.NotFit;
                 if (cell.Height > _height)
                     _height = cell.Height;
             }
