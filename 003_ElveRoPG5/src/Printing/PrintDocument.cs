@@ -108,9 +108,8 @@ namespace ElveRo.PG5.Printing
             Header.Draw(this, textBounds.Top, e.Graphics, textBounds);
             
             float footerHeight = Footer.CalculateHeight(this, e.Graphics, e.MarginBounds);
-            // The footer rectangle uses the header height, while its drawing position uses the
-            // footer height.
-            RectangleF textBoundsFooter = new RectangleF(e.MarginBounds.Left, e.MarginBounds.Top + e.MarginBounds.Height - headerHeight, e.MarginBounds.Width, headerHeight);
+            // The footer rectangle and its drawing position both use the footer height.
+            RectangleF textBoundsFooter = new RectangleF(e.MarginBounds.Left, e.MarginBounds.Top + e.MarginBounds.Height - footerHeight, e.MarginBounds.Width, footerHeight);
             Footer.Draw(this, (e.MarginBounds.Bottom - footerHeight), e.Graphics, textBoundsFooter);
 
             // The body gets the margin area left between header and footer, e.g. 1000 high with a
