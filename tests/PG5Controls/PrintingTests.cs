@@ -174,6 +174,33 @@ namespace Tests.PG5Controls
         }
 
         [Fact]
+        public void TextSplitAcrossPages_KeepsEveryCharacter_RowWithATallCellMovesWhole()
+        {
+            Font font = new Font("DejaVu Sans", 9f);
+            string original = string.Concat(Enumerable.Repeat("Motor-pump-probe ", 40));
+            PrintPrimitiveText text = new PrintPrimitiveText(original, font);
+            PrimitiveRow row = new PrimitiveRow(font, new List<PrimitiveCell> {
+                new PrimitiveCell(string.Join(" ", Enumerable.Repeat("Motor pump probe", 30)), 0.5f), new PrimitiveCell("R 100", 0.5f) });
+            using (Bitmap bitmap = new Bitmap(1, 1))
+            using (Graphics graphics = Graphics.FromImage(bitmap))
+            {
+                text.OnBeginDraw();
+                string printed = "";
+                DrawWithinBounds fit;
+                do
+                {
+                    text.CalculateHeight(null, graphics, new RectangleF(0, 0, 200, 40), out fit);
+                    Assert.NotEqual(DrawWithinBounds.NotFit, fit);
+                    printed += DialogDriver.Field<string>(text, "_printText");
+                } while (fit == DrawWithinBounds.PartialFit);
+                Assert.Equal(original, printed);
+
+                row.CalculateHeight(null, graphics, new RectangleF(0, 0, 400, 40), out fit);
+                Assert.Equal(DrawWithinBounds.NotFit, fit);
+            }
+        }
+
+        [Fact]
         public void PrintDialog_AfterAPreview_PrintsEveryPageOnThePrinter()
         {
             Manager manager = new Manager();

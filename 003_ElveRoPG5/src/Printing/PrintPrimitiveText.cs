@@ -62,9 +62,9 @@ namespace ElveRo.PG5.Printing
 					if ((charactersFitted < _overflowText.Length) && (linesFitted > 0) && (size.Height <= areaHeight))
 					{
 						elementWithinBounds = DrawWithinBounds.PartialFit;
-						// One fewer character than fitted is printed, while the remainder starts
-						// after all fitted characters.
-						_printText = _overflowText.Substring(0, charactersFitted - 1);
+						// All fitted characters are printed, and the remainder starts right
+						// after them.
+						_printText = _overflowText.Substring(0, charactersFitted);
 						_overflowText = _overflowText.Substring(charactersFitted);
 						height = size.Height;
 					}
