@@ -728,9 +728,9 @@ namespace ElveRo.PG5.PropertyHandling
 
             try
             {
-                // The file-exist flag is read from the "mask" attribute, so it is true only when
-                // the mask text is exactly "true".
-                prop.bFileExist = xProperty.SelectSingleNode("Settings").Attributes["mask"].Value == "true";
+                // The file-exist flag is read from the "fileexist" attribute, so it is true only when
+                // that text is exactly "true".
+                prop.bFileExist = xProperty.SelectSingleNode("Settings").Attributes["fileexist"].Value == "true";
             }
             catch
             {
