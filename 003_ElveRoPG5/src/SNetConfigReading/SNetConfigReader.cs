@@ -162,6 +162,7 @@ namespace ElveRo.PG5.SNetConfigReading
             }
 
             // Read [Slave] according to the NumSlaves from Network section.
+            slaveList.Clear();
             for( int iIndex = 0; iIndex < network.iNumberOfSlaves; iIndex++ )
             {
                 // Every slave from 0 to NumSlaves - 1 must be present and complete. The first bad
