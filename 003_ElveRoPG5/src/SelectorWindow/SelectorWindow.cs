@@ -99,7 +99,9 @@ namespace ElveRo.PG5.SelectorWindow
 
 		private void treeView1_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			treeView1.GetNodeAt(e.X, e.Y);
+			TreeNode oNode = treeView1.GetNodeAt(e.X, e.Y);
+			if (e.Button == MouseButtons.Right && oNode != null)
+				treeView1.SelectedNode = oNode;
 		}
 
 		private void treeView1_DoubleClick(object sender, EventArgs e)
