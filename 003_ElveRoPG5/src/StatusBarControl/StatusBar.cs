@@ -431,6 +431,9 @@ public class StatusBar : System.Windows.Forms.StatusBar {
         if( disposing && components != null ) {
             components.Dispose();
         }
+        if( disposing ) {
+            Application.Idle -= new EventHandler(OnIdle);
+        }
         base.Dispose( disposing );
     }
     /// <summary>
