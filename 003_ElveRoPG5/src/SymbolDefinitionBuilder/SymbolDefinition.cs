@@ -83,7 +83,8 @@ namespace ElveRo.PG5.SymbolDefinitionBuilder
                         bEqual &= this.iAddress == symDef.iAddress && this.iSize == symDef.iSize;
                     break;
                 case SymbolType.Constant:
-                    // Constants are compared by name and type only, so iValue is not checked.
+                    // Constants are compared by name, type and value.
+                    bEqual &= this.iValue == symDef.iValue;
                     break;
                 default:
                     bEqual &= this.iAddress == symDef.iAddress && this.iSize == symDef.iSize && this.iValue == symDef.iValue
