@@ -612,7 +612,8 @@ namespace ElveRo.PG5
 				int w = bNoButtonColumn ? 0 : buttonColumnWidth;
 				Columns[e.ColumnIndex].Width = w;
 			}
-			else if (columnProperties != null && e.ColumnIndex < columnProperties.Count)
+			else if (columnProperties != null && e.ColumnIndex < columnProperties.Count
+				&& columnProperties[e.ColumnIndex] != null)
 			{
 				ColumnProperties cp = columnProperties[e.ColumnIndex];
 				int w = Columns[e.ColumnIndex].Width;
@@ -1431,7 +1432,7 @@ namespace ElveRo.PG5
 						// The handler can change the checked value through ref. A non-null return
 						// rejects the change: an empty string plays the error sound and any other
 						// text goes to the status bar.
-						string sStatus = cell.ButtBox.PressedMethod(ref oChecked, cell.Tag, iSubItemIndex);
+						string sStatus = cell.ButtBox.PressedMethod(ref oChecked, node.Tag, iSubItemIndex);
 						cell.ButtBox.Checked = (bool)oChecked;
 						this.Invalidate(r);
 						if (sStatus != null)
@@ -1614,13 +1615,13 @@ namespace ElveRo.PG5
 				case Keys.Tab:
 					if (tabExits)
 						return false;
-					if (EndEditing(true))
+					if (EndEditing(true) && FocusedItem != null)
 						SelectNextPrevCell(FocusedItem, 1);
 					return true;
 				case Keys.Shift | Keys.Tab:
 					if (tabExits)
 						return false;
-					if (EndEditing(true))
+					if (EndEditing(true) && FocusedItem != null)
 						SelectNextPrevCell(FocusedItem, -1);
 					return true;
 				case Keys.Return:
@@ -1894,7 +1895,11 @@ namespace ElveRo.PG5
 					// The first row clamps at its first selectable column, and the last row clamps
 					// at its last cell, instead of wrapping.
 					if (iNode == 0)
+					{
+						if (Columns[iMinColumn].Width <= 0)
+							return;
 						iColumn = iMinColumn;
+					}
 					else
 					{
 						if (bAlreadyChangedLine)
@@ -1908,7 +1913,11 @@ namespace ElveRo.PG5
 				else if (iColumn >= node.Cells.Count)
 				{
 					if (iNode == Items.Count - 1)
+					{
 						iColumn = node.Cells.Count - 1;
+						if (iColumn < Columns.Count && Columns[iColumn].Width <= 0)
+							return;
+					}
 					else
 					{
 						if (bAlreadyChangedLine)
@@ -2530,6 +2539,8 @@ namespace ElveRo.PG5
 							StatusBarMessage(s, true);
 						else
 							System.Media.SystemSounds.Hand.Play();
+						bEndingEditing = false;
+						return false;
 					}
 					else
 					{
@@ -3262,12 +3273,22 @@ namespace ElveRo.PG5
 				if (list.Count > 0)
 					list[list.Count - 1].LastChild = false;
 				list.Add(node);
-				// A row is created only when the node is visible. Add appends to the end of the
-				// ListView, which is correct only if every row that should come later already
-				// precedes it.
+				// A row is created only when the node is visible. A child goes after the deepest
+				// visible descendant of its previous sibling, or directly after the parent; a
+				// root node goes at the end of the ListView.
 				if (parentNode == null || parentNode.Expanded)
 				{
-					node.Item = ownerView.Items.Add("");
+					int iIndex = ownerView.Items.Count;
+					if (parentNode != null)
+					{
+						Node predecessor = list.Count > 1 ? list[list.Count - 2] : parentNode;
+						while (predecessor.Expanded && predecessor.ChildNodes != null && predecessor.ChildNodes.Count > 0)
+							predecessor = predecessor.ChildNodes[predecessor.ChildNodes.Count - 1];
+						if (predecessor.Item == null)
+							return node;
+						iIndex = predecessor.Item.Index + 1;
+					}
+					node.Item = ownerView.Items.Insert(iIndex, "");
 					node.Item.Tag = node;
 					for (int i = 1; i < ownerView.Columns.Count; i++)
 						node.Item.SubItems.Add("");

@@ -73,6 +73,9 @@ namespace Tests.PG5Controls
                 list.BeginEditing("", -1);
                 Assert.False(list.EndEditing(true));
                 Assert.Equal("Name missing", status);
+                Assert.Equal("Pump", motor.Text);
+                Assert.True(list.Editing);
+                list.EndEditing(false);
 
                 list.Columns[2].Width = 140;
             }
@@ -82,6 +85,39 @@ namespace Tests.PG5Controls
                 form.Show();
                 list.Nodes.Add("Motor");
                 Assert.Equal(140, list.Columns[2].Width);
+            }
+        }
+
+        private class KeyedList : TreeListView
+        {
+            public void Press(Keys key) { OnKeyDown(this, new KeyEventArgs(key)); }
+        }
+
+        [Fact]
+        public void TreeListView_ChildRowsFollowTheirParentAndLeftStopsOnAHiddenFirstColumn()
+        {
+            using (Form form = new Form())
+            {
+                TreeListView list = NewList(form, "");
+                form.Show();
+                TreeListView.Node motor = list.Nodes.Add("Motor");
+                list.Nodes.Add("Pump");
+                motor.AddChildNode("Speed");
+                motor.Expanded = true;
+                motor.AddChildNode("Load");
+                Assert.Equal(new[] { "Motor", "Speed", "Load", "Pump" },
+                    list.Items.Cast<ListViewItem>().Select(item => ((TreeListView.Node)item.Tag).Text));
+            }
+            using (Form form = new Form())
+            {
+                KeyedList list = new KeyedList { NoButtonColumn = true, SelectableButtonColumn = true };
+                list.Columns.Add("Name", 100);
+                form.Controls.Add(list);
+                form.Show();
+                list.Nodes.Add("Motor");
+                list.Items[0].Focused = true;
+                list.Press(Keys.Left);
+                Assert.Equal(1, list.SelectedCellIndex);
             }
         }
 
