@@ -32,9 +32,8 @@ namespace ElveRo.PG5.XMLTools
 
         public static string GetCategoryNameFromDescription(string sCategoryDesc)
         {
-            // The value is inserted into the XPath literal unescaped, so a description containing
-            // an apostrophe breaks the query.
-            string query = string.Format("Category[child::Desc='{0}']", sCategoryDesc);
+            // The value is inserted into the XPath query as a quoted literal.
+            string query = string.Format("Category[child::Desc={0}]", XPathLiteral(sCategoryDesc));
             XmlNodeList nodes = PropTool.xPropertiesRoot.SelectNodes(query);
             // in the XML cannot be more categories with the same Desc
             if (nodes.Count == 0)
@@ -48,6 +47,16 @@ namespace ElveRo.PG5.XMLTools
                 return string.Empty;
             }
             return nodes[0].Attributes["name"].Value;
+        }
+
+        private static string XPathLiteral(string s)
+        {
+            string v = s ?? string.Empty;
+            if (v.IndexOf('\'') < 0)
+                return "'" + v + "'";
+            if (v.IndexOf('"') < 0)
+                return "\"" + v + "\"";
+            return "concat('" + v.Replace("'", "',\"'\",'") + "')";
         }
 
         public static string GetCategoryNameFromPropertyName(string sPropertyName)
@@ -977,7 +986,7 @@ namespace ElveRo.PG5.XMLTools
             // A description already used by another property is refused, so a description keeps
             // mapping to one property for GetPropertyNameFromDescription. Assigning the property's
             // own current description is a no-op.
-            string query = string.Format("Category/Item[child::Desc='{0}']", sDesc);
+            string query = string.Format("Category/Item[child::Desc={0}]", XPathLiteral(sDesc));
             XmlNodeList nodes = PropTool.xPropertiesRoot.SelectNodes(query);
             // in the XML cannot be more categories with the same Desc
             if ((nodes != null) && (nodes.Count > 0))
@@ -1354,7 +1363,7 @@ namespace ElveRo.PG5.XMLTools
                 // Read start address for writable medias in PLC - skips registers or flags which are not writable
                 if (sMediaMappingRegisters != null)
                 {
-                    for (int iMediaStructureEntry = 0; iMediaStructureEntry < sMediaMappingRegisters.Length; iMediaStructureEntry += 3)
+                    for (int iMediaStructureEntry = 0; iMediaStructureEntry < sMediaMappingRegisters.Length && iMediaStructureEntry + 1 < sPlcAddressRegisters.Length; iMediaStructureEntry += 3)
                     {
                         // A "0" in the field after the address marks an entry as read-only; it
                         // keeps its address and name. The counter still advances, so read-only
@@ -1373,7 +1382,7 @@ namespace ElveRo.PG5.XMLTools
                 // Read start address for writable flags in PLC - skips registers or flags which are not writable
                 if (sMediaMappingFlags != null)
                 {
-                    for (int iMediaStructureEntry = 0; iMediaStructureEntry < sMediaMappingFlags.Length; iMediaStructureEntry += 3)
+                    for (int iMediaStructureEntry = 0; iMediaStructureEntry < sMediaMappingFlags.Length && iMediaStructureEntry + 1 < sPlcAddressFlags.Length; iMediaStructureEntry += 3)
                     {
                         if (sPlcAddressFlags[iMediaStructureEntry + 1] != "0") // if the flag is not read only
                         {
