@@ -27,6 +27,28 @@ namespace Tests.PG5Core
         }
 
         [Fact]
+        public void MediaMappings_NestedSlotsSameSymbolicBaseAndQuotedDescriptions()
+        {
+            XmlElement device = Device("<Slot name='slot3'><Object name='pcd3.expansionmodule.x'><SlotList><Category name='slots'>" +
+                Module("slot0", "<Category name='mediamapping0'><Item name='directionmediamapping0'>peripheraltomedia</Item>" +
+                "<Item name='enabledmediamapping0'>1</Item><Item name='rangeinputperipheral0'>4</Item>" +
+                "<Item name='addressinputperipheral0'>99</Item></Category>") +
+                "</Category></SlotList></Object></Slot>");
+            DevTool.ResetInputPeripheralMemoryAddressRange(100);
+            Assert.Equal("0", device.SelectSingleNode("//Item[@name='addressinputperipheral0']").InnerText);
+
+            string mapping = "<Category name='mediamapping0'><Item name='enabledmediamapping0'>1</Item><Item name='typemedia0'>register</Item>" +
+                "<Item name='basesymbols0'>Base</Item><Item name='addressmedia0'>R.Start</Item></Category>";
+            Device(Module("slot0", mapping) + Module("slot1", mapping));
+            Assert.Null(Record.Exception(() => DevTool.CheckMediaMappingSymbolNameAddress(new MessageList(), s => true, false)));
+
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<PropertyList><Category name='io'><Desc>Operator's panel</Desc></Category></PropertyList>");
+            PropTool.xPropertiesRoot = doc.DocumentElement;
+            Assert.Equal("io", PropTool.GetCategoryNameFromDescription("Operator's panel"));
+        }
+
+        [Fact]
         public void CheckPowerConsumption_OverloadOfOneSupplyIsAnError()
         {
             XmlElement device = Device(

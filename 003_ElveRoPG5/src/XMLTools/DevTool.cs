@@ -2261,7 +2261,7 @@ namespace ElveRo.PG5.XMLTools
                 {
                     if (HasSlot(xObject))
                     {
-                        string sNextSlotsPath = sSlotsPath + ".expansion.slots";
+                        string sNextSlotsPath = sSlotsPath + "." + GetSlotNameFromSlot(xSlot) + ".slots";
                         // The expansion result is returned at once, so slots after the expansion
                         // in this list are not searched.
                         return Ni1000LSSensorDefinedRecursive(sNextSlotsPath, out sSlotFullName, out sObjectFullName, out sPropertyName);
@@ -2534,7 +2534,7 @@ namespace ElveRo.PG5.XMLTools
 				{
 					if (HasSlot(xObject))
 					{
-						string sNextSlotsPath = sSlotListFullPath + ".expansion.slots";
+						string sNextSlotsPath = sSlotListFullPath + "." + GetSlotNameFromSlot(xSlot) + ".slots";
 						// The expansion result is returned at once, so later slots in this list
 						// are skipped.
 						return GetSlotWhereIOSymbolDefinedRec(sSymbolName, sNextSlotsPath, sPropertyName);
@@ -2656,7 +2656,7 @@ namespace ElveRo.PG5.XMLTools
 				{
 					if (HasSlot(xObject))
 					{
-						string sNextSlotsPath = sSlotListFullPath + ".expansion.slots";
+						string sNextSlotsPath = sSlotFullName + ".slots";
 						ResetMemoryImageRec(bInputMemory, sNextSlotsPath, ref iNextFreeAddressMediaMapping, ref iNextFreeAddressNoMediaMapping);
 					}
 				}
@@ -2799,7 +2799,7 @@ namespace ElveRo.PG5.XMLTools
 				}
 				// second
 				iSecondAddress = GetValidAddress(iSecondRange, addressUsed, iAddressThreshold, iAddressMax,
-									bMediaMappingEnabled);
+									bMediaMappingEnabled, align);
 			}
 			else if (bAddressesValid[1])
 			{
@@ -2810,13 +2810,13 @@ namespace ElveRo.PG5.XMLTools
 				}
 				// first
 				iFirstAddress = GetValidAddress(iFirstRange, addressUsed, iAddressThreshold, iAddressMax,
-									bMediaMappingEnabled);
+									bMediaMappingEnabled, align);
 			}
 			else
 			{
 				// both invalid : first after second !
 				iFirstAddress = GetValidAddress(iFirstRange, addressUsed, iAddressThreshold, iAddressMax, 
-									bMediaMappingEnabled);
+									bMediaMappingEnabled, align);
 
 				// set the first used 
 				for (int i = iFirstAddress; i < iFirstAddress + iFirstRange; i++)
@@ -2825,7 +2825,7 @@ namespace ElveRo.PG5.XMLTools
 				}
 				// second
 				iSecondAddress = GetValidAddress(iSecondRange, addressUsed, iAddressThreshold, iAddressMax, 
-									bMediaMappingEnabled);
+									bMediaMappingEnabled, align);
 			}
 		}
 
@@ -2902,7 +2902,7 @@ namespace ElveRo.PG5.XMLTools
 				{
 					if (HasSlot(xObject))
 					{
-						string sNextSlotsPath = sSlotListFullPath + ".expansion.slots";
+						string sNextSlotsPath = sSlotListFullPath + "." + GetSlotNameFromSlot(xSlot) + ".slots";
 						GetMemoryImageAddressUsedRec(sNextSlotsPath, sCurrentSlot, bMediaMappingEnabled, bInputMemory, ref addressUsed);
 					}
 				}
@@ -3289,7 +3289,7 @@ namespace ElveRo.PG5.XMLTools
 				{
 					if (HasSlot(xObject))
 					{
-						string sNextSlotsPath = sSlotListFullPath + ".expansion.slots";
+						string sNextSlotsPath = sSlotListFullPath + "." + GetSlotNameFromSlot(xSlot) + ".slots";
 						GetMediaAddressUsedRec(sNextSlotsPath, sCurrentSlot, bMediaIsRegister, ref mediaAddressUsed);
 					}
 				}
@@ -3417,7 +3417,7 @@ namespace ElveRo.PG5.XMLTools
 				{
 					if (HasSlot(xObject))
 					{
-						string sNextSlotsPath = sSlotsPath + ".expansion.slots";
+						string sNextSlotsPath = sSlotsPath + "." + GetSlotNameFromSlot(xSlot) + ".slots";
 						// The recursive result is returned at once, so slots after the one holding
 						// the expansion in this list are not checked.
 						return MemoryImageRangeFittsWithMediaMappingStateRec(sNextSlotsPath, iThresholdValue, out sSlotFullName, out sObjectFullName, out bWarning);
@@ -3520,9 +3520,9 @@ namespace ElveRo.PG5.XMLTools
 				{
 					for (int iEle = 0; iEle < 4; ++iEle)
 					{
-						// The address value is read as a bool, so an entry at address 0 or with an
-						// empty address is skipped here.
-						if (GetPropertyValueBoolFromSlot(xSlotNode, string.Format("addressinputperipheral{0}", iEle.ToString())))
+						// An entry is taken whenever its address property is defined, including
+						// address 0.
+						if (IsPropertyDefinedInSlot(xSlotNode, string.Format("addressinputperipheral{0}", iEle.ToString())))
 						{
 							addressRange[iEle] = new Rectangle(GetPropertyValueIntFromSlot(xSlotNode, string.Format("addressinputperipheral{0}", iEle.ToString())),
 																0,
@@ -3535,7 +3535,7 @@ namespace ElveRo.PG5.XMLTools
 				{
 					for (int iEle = 0; iEle < 4; ++iEle)
 					{
-						if (GetPropertyValueBoolFromSlot(xSlotNode, string.Format("addressoutputperipheral{0}", iEle.ToString())))
+						if (IsPropertyDefinedInSlot(xSlotNode, string.Format("addressoutputperipheral{0}", iEle.ToString())))
 						{
 							addressRange[iEle] = new Rectangle(GetPropertyValueIntFromSlot(xSlotNode, string.Format("addressoutputperipheral{0}", iEle.ToString())),
 																0,
@@ -3589,7 +3589,7 @@ namespace ElveRo.PG5.XMLTools
 				{
 					if (HasSlot(xObject))
 					{
-						string sNextSlotsPath = sSlotListFullPath + ".expansion.slots";
+						string sNextSlotsPath = sSlotListFullPath + "." + GetSlotNameFromSlot(xSlot) + ".slots";
 
 						GetProcessImageSlotListRec(sNextSlotsPath, sFullNameOfSlotToExclude, bInputProcessImage, ref slotsWithProcessImage);
 					}
@@ -3878,7 +3878,7 @@ namespace ElveRo.PG5.XMLTools
 						}
 						else if (checkExpression != null && !checkExpression(addressString))
 							messageList.AddMessage("ER_1209", sObjName, sSlotFullName, addressString, MessageContext.ItemContext);
-						else
+						else if (!allAddresses.Contains(addressString))
 						{
 							allAddresses.Add(addressString, xSlot);
 						}
@@ -4021,6 +4021,9 @@ namespace ElveRo.PG5.XMLTools
 
 					for (int symbolIndex = 0; symbolIndex < symbols.Length; symbolIndex += 3)
 					{
+						if ((symbolIndex + 3) > addresses.Length)
+							break;
+
 						// only if size not zero
 						if (addresses[symbolIndex + 1] == "0")
 							continue;
@@ -4189,7 +4192,7 @@ namespace ElveRo.PG5.XMLTools
 				{
 					if (HasSlot(xObject))
 					{
-						string sNextSlotsPath = sSlotListFullPath + ".expansion.slots";
+						string sNextSlotsPath = sSlotListFullPath + "." + GetSlotNameFromSlot(xSlot) + ".slots";
 
 						GetMediaMappingSlotListRec(sNextSlotsPath, sFullNameOfSlotToExclude, bCheckMediaType, bMapToRegister, ref slotsWithMediaMapping);
 					}
@@ -4598,7 +4601,7 @@ namespace ElveRo.PG5.XMLTools
 				{
 					if (HasSlot(xObject))
 					{
-						string sNextSlotsPath = sSlotListFullPath + ".expansion.slots";
+						string sNextSlotsPath = sSlotListFullPath + "." + GetSlotNameFromSlot(xSlot) + ".slots";
 						GetAnalogOutputSlotListRec(sNextSlotsPath, ref slotsWithAnalogueOutput);
 					}
 				}
