@@ -306,8 +306,9 @@ namespace ElveRo.PG5.XmlPropertyGrid
                                                                   null,
                                                                   null,
                                                                   arglist);
-                        // The returned string becomes the stored value, even when the dialog
-                        // returns null.
+                        // A null result (for example a cancelled dialog) keeps the old value.
+                        if (result == null) return value;
+                        // The returned string becomes the stored value.
                         if (propertysspeccallBack.callbackParameters.PropertyValue != result)
                         {
                             propertysspeccallBack.callbackParameters.PropertyValue = result;
