@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -230,6 +231,23 @@ namespace Tests.PG5Controls
             grid.SplitterPositionPercentage = 30;
 
             Assert.InRange(grid.SplitterPositionPercentage, 29, 31);
+        }
+
+        [Fact]
+        public void SingleRange_FractionalBoundUnderACommaCulture_IsKept()
+        {
+            CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                SingleRange range = new SingleRange();
+                range.Min = "1.5";
+                Assert.Equal(1.5f, range.GetMin());
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }

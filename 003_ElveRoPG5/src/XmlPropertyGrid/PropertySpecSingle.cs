@@ -132,7 +132,7 @@ namespace ElveRo.PG5.XmlPropertyGrid
                 {
                     Trace.WriteLineIf(XPG_Global.XPG_Switch.TraceInfo, "Info: min value (string) is not valid.");
                 }
-                base.Min = dMin.ToString();
+                base.Min = dMin.ToString(CultureInfo.InvariantCulture.NumberFormat);
             }
         }
         public override string Max
@@ -150,7 +150,7 @@ namespace ElveRo.PG5.XmlPropertyGrid
                 {
                     Trace.WriteLineIf(XPG_Global.XPG_Switch.TraceInfo, "Info: max value (string) is not valid.");
                 }
-                base.Max = dMax.ToString();
+                base.Max = dMax.ToString(CultureInfo.InvariantCulture.NumberFormat);
             }
         }
     }
