@@ -4,6 +4,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Xml;
 using ElveRo.PG5;
+using ElveRo.PG5.DeviceConfigurationConversion;
 using ElveRo.PG5.IniHandler;
 using ElveRo.PG5.Messages;
 using ElveRo.PG5.SNetConfigReading;
@@ -173,6 +174,43 @@ namespace Tests.PG5Config
             Assert.Equal(187500, reader.BusSettings.iBaudRate);
             Assert.Equal("Master", reader.Master.sName);
             Assert.Equal("Ventil R\u00fcckluft", Assert.Single(reader.SlaveList).sName);
+            Assert.True(reader.Read(Data("network.snet")));
+            Assert.Single(reader.SlaveList);
+        }
+
+        [Fact]
+        public void UnreferencingAllObjectsOfATemplate_LetsItLoadAgain()
+        {
+            LanverexObjectManager om = LoadTemplates();
+            Assert.NotNull(om.GetTemplateNode("pcd.iomodule.pcd3e110", null));
+            Assert.NotNull(om.GetTemplateNode("pcd.onboard.ethernet", null));
+            om.UnreferenceObject("pcd.iomodule.pcd3e110");
+            om.UnreferenceObject("pcd.onboard.ethernet");
+            Assert.NotNull(om.GetTemplateNode("pcd.onboard.ethernet", null));
+        }
+
+        static void UseDevice(string slots)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<Object name='pcd.device.x'><SlotList><Category name='onboardcomms'>" + slots + "</Category></SlotList></Object>");
+            DevTool.xDeviceRoot = doc.DocumentElement;
+        }
+
+        [Fact]
+        public void IniToXml_ModemAloneAndGatewayOnTheSecondChannel_AreConfigured()
+        {
+            const string timing = "<Category name='timingserialsbus'><Item name='mode'/><Item name='baudrateserialsbus'/><Item name='timeoutserialsbus'/><Item name='tsdelay'/><Item name='tndelay'/></Category>";
+            UseDevice("<Slot name='rs232'><Object><PropertyList><Category name='modem'><Item name='enabledmodem'>0</Item><Item name='modemname'/><Item name='modeminit'/><Item name='modemreset'/></Category>" + timing + "</PropertyList></Object></Slot>");
+            IniToXmlTools.iniConfig = IniStructure.InterpretIni(new[] { "[SbusPgu]", "SerialUsed=0", "PguPorts=2,-1", "ModemUsed=1", "ModemName=GSM", "ModemInit=AT", "ModemReset=ATZ",
+                "[SbusModem]", "ModemPorts=0,-1", "BaudRate=5", "Mode=0", "TsDelay=0", "TnDelay=0", "Timeout=0" });
+            Assert.True(IniToXmlTools.SetSBUSPGUAndModem_PCD3M9x());
+            Assert.Equal("1", DevTool.GetStringProperty("onboardcomms", "rs232", "modem", "enabledmodem"));
+
+            UseDevice("<Slot name='socketB1'><Object name='pcd2.commsmodule.pcd2f520'><PropertyList><Category name='gatewayserialsbus2'><Item name='enabledgatewayserialsbus2'>0</Item></Category>" +
+                "<Category name='timingserialsbus2'><Item name='breaklength2'/><Item name='mode2'/><Item name='baudrateserialsbus2'/><Item name='timeoutserialsbus2'/><Item name='tsdelay2'/><Item name='tndelay2'/></Category></PropertyList></Object></Slot>");
+            IniToXmlTools.iniConfig = IniStructure.InterpretIni(new[] { "[SbusGateway]", "GatewayUsed=1", "MasterPort=3", "BaudRate=5", "Mode=0", "TsDelay=0", "TnDelay=0", "Timeout=0", "BreakLength=4" });
+            Assert.True(IniToXmlTools.SetSBusGateway_PCD2M170());
+            Assert.Equal("2400", DevTool.GetStringProperty("onboardcomms", "socketB1", "timingserialsbus2", "baudrateserialsbus2"));
         }
 
         /// <summary>

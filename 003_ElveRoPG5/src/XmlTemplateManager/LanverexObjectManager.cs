@@ -966,7 +966,8 @@ public class LanverexObjectManager
 
         // update ref count and template tree
         template.ReferenceCount++;
-        templateArray.Add(template);
+        if ( !templateArray.Contains(template) )
+            templateArray.Add(template);
 
         xMessagesNode = findMessageNode(template.XmlDoc);
 
@@ -1284,7 +1285,7 @@ public class LanverexObjectManager
                         continue;
                     }
 
-                    if ( selectorTree.FindNode(categoryNode, names[2]) != null )
+                    if ( selectorTree.FindNode(categoryNode, fullObjectName) != null )
                     {
                         continue; // already exist, ignore it
                     }
@@ -2028,7 +2029,7 @@ public class LanverexObjectManager
                         {
                             // compare object name
                             string  templateObjectName = splittedObjectName[2].TrimEnd(new char[] { '*' });
-                            string  objectName2             = names[2].Substring(0, templateObjectName.Length);
+                            string  objectName2             = names[2].Length < templateObjectName.Length ? names[2] : names[2].Substring(0, templateObjectName.Length);
                             if ( templateObjectName == objectName2 )
                             {
                                 if ( !bAllowed )
