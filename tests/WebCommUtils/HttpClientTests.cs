@@ -3,7 +3,9 @@ namespace Tests.WebCommUtils
     using System;
     using System.IO;
     using System.Net;
+    using System.Text;
     using System.Threading;
+    using System.Threading.Tasks;
     using ElveRo.WebCommUtils.Comm.HttpClient;
     using Xunit;
 
@@ -67,6 +69,36 @@ namespace Tests.WebCommUtils
                 var slow = server.Factory.CreateNewRequest(300);
                 slow.Uri = "/slow";
                 Assert.Throws<TimeoutException>(() => slow.GetResponse());
+            }
+        }
+
+        /// <summary>Completes every write and read at once, on the caller's thread.</summary>
+        private sealed class InstantStream : MemoryStream
+        {
+            private readonly MemoryStream reply;
+            public InstantStream(string text) { reply = new MemoryStream(Encoding.ASCII.GetBytes(text)); }
+            public override IAsyncResult BeginWrite(byte[] buffer, int offset, int count, AsyncCallback callback, object state) { var task = Task.FromResult(0); callback?.Invoke(task); return task; }
+            public override void EndWrite(IAsyncResult ar) { }
+            public override IAsyncResult BeginRead(byte[] buffer, int offset, int count, AsyncCallback callback, object state) { var task = Task.FromResult(reply.Read(buffer, offset, count)); callback?.Invoke(task); return task; }
+            public override int EndRead(IAsyncResult ar) => ((Task<int>)ar).Result;
+        }
+
+        [Fact]
+        public void ARequestStaysDoneAfterItsTimeout_ASecondSendLeavesTheRunningOneAlone()
+        {
+            var done = new HttpRequest { ServerStream = new InstantStream("HTTP/1.1 200 OK\r\nContent-Length: 2\r\n\r\nok"), Timeout = 200 };
+            Assert.Equal("200", done.GetResponse().StatusCode);
+            Thread.Sleep(500);
+            Assert.Equal(RequestState.Done, done.State);
+
+            using (var server = new RawHttpServer(Replies))
+            {
+                var request = server.Factory.CreateNewRequest();
+                request.Uri = "/slow";
+                var ar = request.BeginGetResponse(null, null);
+                Assert.Throws<InvalidOperationException>(() => request.BeginGetResponse(null, null));
+                Assert.True(ar.AsyncWaitHandle.WaitOne(5000));
+                Assert.Equal("200", request.EndGetResponse(ar).StatusCode);
             }
         }
     }

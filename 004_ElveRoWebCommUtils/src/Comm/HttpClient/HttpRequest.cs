@@ -374,12 +374,12 @@ namespace ElveRo.WebCommUtils.Comm.HttpClient
 
         public IAsyncResult BeginGetResponse(AsyncCallback callback, Object state)
         {
+            // CheckCanSendRequest moves the state to SendingRequestHeader under the lock, so a
+            // second concurrent call fails there. Any failure after that point leaves the
+            // state at Error and the instance unusable.
+            CheckCanSendRequest();
             try
             {
-                // CheckCanSendRequest moves the state to SendingRequestHeader under the lock, so a
-                // second concurrent call fails there. Any failure after that point leaves the
-                // state at Error and the instance unusable.
-                CheckCanSendRequest();
                 SanitizeHeaders();
             }
             catch
@@ -417,7 +417,13 @@ namespace ElveRo.WebCommUtils.Comm.HttpClient
 
             // The overall timer starts only after the first write has been started, so a
             // synchronous send failure does not leave a timer running.
-            StartTimeoutTimer();
+            lock (syncRoot)
+            {
+                if (reqState != RequestState.Done && reqState != RequestState.Error)
+                {
+                    StartTimeoutTimer();
+                }
+            }
 
             return asyncRes;
         }
@@ -488,6 +494,7 @@ namespace ElveRo.WebCommUtils.Comm.HttpClient
             }
             if (serverStream == null)
             {
+                reqState = RequestState.Error;
                 throw new InvalidOperationException("No ServerStream set.");
             }
         }
