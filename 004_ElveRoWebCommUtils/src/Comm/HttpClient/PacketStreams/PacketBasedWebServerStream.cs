@@ -5,11 +5,12 @@ using System.Threading;
 namespace ElveRo.WebCommUtils.Comm.HttpClient.PacketStreams {
    /// <summary>
    /// Bridges a Stream API onto an IPacketConnection: writes are cut into packets of MaxPacketSize,
-   /// and reads return one response packet per call.
+   /// and each read returns data from at most one response packet.
    /// </summary>
    public class PacketBasedWebServerStream : Stream {
       private bool requestSent;
       private byte[] leftover = new byte[0];
+      private byte[] pendingResponse = new byte[0];
       private bool responseComplete;
       private Exception exceptionToThrow;
 
@@ -73,16 +74,23 @@ namespace ElveRo.WebCommUtils.Comm.HttpClient.PacketStreams {
          }
 
          // After the last packet, further reads return 0, which signals end of stream.
-         if (responseComplete) {
+         if (responseComplete && pendingResponse.Length == 0) {
             return 0;
          }
 
-         // The whole packet is copied into buffer, and count is not checked, so the caller's
-         // buffer must hold at least MaxPacketSize bytes after offset.
-         byte[] data = connection.GetResponsePacket(out responseComplete);
+         // At most count bytes are copied into buffer; the rest of the packet is held in
+         // pendingResponse and returned by later calls.
+         if (pendingResponse.Length == 0) {
+            byte[] data = connection.GetResponsePacket(out responseComplete);
+            pendingResponse = data;
+         }
 
-         Array.Copy(data, 0, buffer, offset, data.Length);
-         return data.Length;
+         int copied = Math.Min(count, pendingResponse.Length);
+         Array.Copy(pendingResponse, 0, buffer, offset, copied);
+         byte[] rest = new byte[pendingResponse.Length - copied];
+         Array.Copy(pendingResponse, copied, rest, 0, rest.Length);
+         pendingResponse = rest;
+         return copied;
       }
 
 
