@@ -357,6 +357,8 @@ namespace ElveRo.WebCommUtils.Comm.ReverseServer
                         IRemoteUnit unit = GetOrCreateUnitForChannel(channel);
                         if (unit != null)
                         {
+                            // Added before the unit sees it, so a Close from there removes it again.
+                            readyChannels.Add(channel);
                             unit.AddChannel(channel);
                             Log(LogMessageType.Debug, "Channel '#{0}' added to unit with matcher: {1}, unit now has {2} channels. ", channel.ID, unit.Matcher, unit.TotalChannelCount);
                         }
@@ -365,10 +367,6 @@ namespace ElveRo.WebCommUtils.Comm.ReverseServer
                             Log(LogMessageType.Debug, "No matching RemoteUnit for channel '#{0}' found. Closing..", channel.ID);
                             channel.Close();
                         }
-
-                        // This is reached both when a unit took the channel and when no unit was
-                        // found.
-                        readyChannels.Add(channel);
                     }
                     break;
                 case ChannelState.Error:
@@ -376,6 +374,11 @@ namespace ElveRo.WebCommUtils.Comm.ReverseServer
                 // events from this channel are no longer handled.
                 case ChannelState.Closed:
                     //Channel has been closed, or is in error state - stop watching it
+                    lock (locker)
+                    {
+                        initializingChannels.Remove(channel);
+                        readyChannels.Remove(channel);
+                    }
                     channel.StateChanged -= OnStateChanged;
                     break;
             }
