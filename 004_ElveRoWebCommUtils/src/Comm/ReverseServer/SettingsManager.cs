@@ -125,8 +125,12 @@ namespace ElveRo.WebCommUtils.Comm.ReverseServer
                     {
                         //settings exist for this criteria, we update to the new setting
                         specificSettings[i] = pair;
-                        // When an existing entry is replaced, managed channels are not re-applied
-                        // here; they keep the settings they already had.
+                        // When an existing entry is replaced, matching managed channels are re-applied
+                        // with their resulting settings.
+                        foreach (IChannel managed in managedChannels.GetChannels(criteria))
+                        {
+                            managed.ApplySettings(GetSettingsForChannelUnlocked(managed));
+                        }
                         return;
                     }
                 }
