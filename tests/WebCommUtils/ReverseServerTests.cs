@@ -59,6 +59,47 @@ namespace Tests.WebCommUtils
             }
         }
 
+        /// <summary>A channel that is ready at once and closes on the caller's thread.</summary>
+        private sealed class ReadyChannel : IChannel
+        {
+            public event ChannelStateChangedHandler StateChanged;
+            public int ID => 2;
+            public ChannelState State { get; private set; } = ChannelState.Ready;
+            public string ErrorMessage => null;
+            public NameValueCollection Properties { get; } = new NameValueCollection();
+            public DateTime ConnectTime => DateTime.Now;
+            public ChannelSettings CurrentSettings { get; } = new ChannelSettings();
+            public bool HasChannelProvidedSettings => false;
+            public ChannelSettings ChannelProvidedSettings => null;
+            public bool IsAlive => State == ChannelState.Ready;
+            public void ApplySettings(ChannelSettings settings) => CurrentSettings.ApplySettings(settings);
+            public Stream GetStream() => Stream.Null;
+            public void SetLogHandler(LogHandler logHandler) { }
+            public void Close() { State = ChannelState.Closed; StateChanged?.Invoke(this, ChannelState.Closed); }
+        }
+
+        [Fact]
+        public void AChannelClosedForWantOfAUnitIsNotReady_StartOnATakenPortThrows()
+        {
+            var manager = new ChannelManager();
+            var channel = new ReadyChannel();
+            manager.AddChannel(channel);
+            Assert.Equal(ChannelState.Closed, channel.State);
+            Assert.Empty(manager.AllReadyChannels);
+
+            var taken = new TcpListener(IPAddress.Loopback, 0);
+            taken.Start();
+            try
+            {
+                var listener = new SocketListener(new DialInChannel(), manager) { Address = IPAddress.Loopback, Port = ((IPEndPoint)taken.LocalEndpoint).Port };
+                Assert.Throws<SocketException>(() => listener.Start());
+            }
+            finally
+            {
+                taken.Stop();
+            }
+        }
+
         [Fact]
         public void AcceptsADialInAndReadsItsProperties()
         {

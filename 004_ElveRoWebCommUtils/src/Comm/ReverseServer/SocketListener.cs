@@ -77,7 +77,7 @@ namespace ElveRo.WebCommUtils.Comm.ReverseServer
                     this.socket.Listen(10);
                     this.socket.BeginAccept(this.OnClientConnected, this.socket);
                     // listening becomes true only after bind, listen and the first BeginAccept all
-                    // succeed; a failure is only logged, and Stop then throws.
+                    // succeed; a failure is logged and rethrown to the caller.
                     this.listening = true;
 
                     Log(LogMessageType.Info, "Now Listeing on: {0}: {1}", this.address, this.port);
@@ -85,6 +85,12 @@ namespace ElveRo.WebCommUtils.Comm.ReverseServer
                 catch (Exception ex)
                 {
                     Log(LogMessageType.Error, "Error while creating listen socket: {0}", ex.Message);
+                    if (this.socket != null)
+                    {
+                        this.socket.Close();
+                        this.socket = null;
+                    }
+                    throw;
                 }
             }
         }
