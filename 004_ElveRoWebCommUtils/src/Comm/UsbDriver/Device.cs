@@ -439,9 +439,9 @@ namespace ElveRo.WebCommUtils.Comm.UsbDriver
                 // rdBufSize is the maximum read length; the result array is trimmed to the bytes
                 // actually received.
                 IntPtr pdata = Marshal.AllocHGlobal((int)rdBufSize);
-                // Zeroes the first 8 bytes only; the rest of the buffer is left uninitialised and
+                // Zeroes at most the first 8 bytes; the rest of the buffer is left uninitialised and
                 // only dtsz bytes are read back.
-                Marshal.Copy(new byte[8], 0, pdata, 8);
+                Marshal.Copy(new byte[8], 0, pdata, (int)Math.Min(8u, rdBufSize));
                 Overlapped ov = new Overlapped();
                 uint dtsz = 0;
                 try
