@@ -95,21 +95,26 @@ namespace ElveRo.WebCommUtils.Comm.UsbDriver
                 throw new UsbDriverException("Invalid device iterator handle.");
             }
 
-            // get name of device to create
-            string deviceName = this.drv.UsbDriver.GetDeviceName(devHandle);
-            if (deviceName == null)
+            try
             {
-                throw new UsbDriverException("No device found.");
+                // get name of device to create
+                string deviceName = this.drv.UsbDriver.GetDeviceName(devHandle);
+                if (deviceName == null)
+                {
+                    throw new UsbDriverException("No device found.");
+                }
+
+                // Create Device and connect
+                Device dev = new Device(this.drv, deviceName);
+
+                return dev;
             }
-
-            // Create Device and connect
-            Device dev = new Device(this.drv, deviceName);
-
-            // get next device for next iterate
-            this.devHandle = this.drv.UsbDriver.MoveToNextDevice(this.handle);
-            this.state = State.Advancing;
-
-            return dev;
+            finally
+            {
+                // get next device for next iterate
+                this.devHandle = this.drv.UsbDriver.MoveToNextDevice(this.handle);
+                this.state = State.Advancing;
+            }
         }
 
         /// <summary>
