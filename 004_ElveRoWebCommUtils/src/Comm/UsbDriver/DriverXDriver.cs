@@ -32,13 +32,14 @@ namespace ElveRo.WebCommUtils.Comm.UsbDriver
                 {
                     try
                     {
-                        // wrapper is set before InitializeLibrary, so a failed init leaves a
-                        // non-null wrapper that later calls return without retrying.
-                        wrapper = new DriverXWrapper();
-                        if (!wrapper.InitializeLibrary(LANVEREX_KEY0, LANVEREX_KEY1, IntPtr.Zero))
+                        // wrapper is only set after InitializeLibrary succeeds, so a failed init
+                        // is retried on the next call.
+                        DriverXWrapper newWrapper = new DriverXWrapper();
+                        if (!newWrapper.InitializeLibrary(LANVEREX_KEY0, LANVEREX_KEY1, IntPtr.Zero))
                         {
                             throw new Exception("Error initializing DriverX USB library.");
                         }
+                        wrapper = newWrapper;
                     }
                     catch (Exception ex)
                     {
