@@ -25,8 +25,8 @@ namespace ElveRo.WebCommUtils.Comm.UsbDriver
                 {
                     try
                     {
-                        // wrapper is assigned before InitializeLibrary, so after a failed init
-                        // later calls return it without initialising again.
+                        // wrapper is assigned before InitializeLibrary and cleared again
+                        // if initialisation fails, so later calls retry.
                         wrapper = new LanverexUsbWrapper();
 
                         if (!wrapper.InitializeLibrary(IntPtr.Zero, 0))
@@ -36,6 +36,7 @@ namespace ElveRo.WebCommUtils.Comm.UsbDriver
                     }
                     catch (Exception ex)
                     {
+                        wrapper = null;
                         throw new UsbDriverException("Error loading LanverexUsb DriverX USB library.", ex);
                     }
 
