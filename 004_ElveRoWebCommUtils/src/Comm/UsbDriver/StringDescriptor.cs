@@ -17,8 +17,12 @@ namespace ElveRo.WebCommUtils.Comm.UsbDriver
         {
             // A StringDescriptor is assumed to sit at the start of a larger native buffer; the
             // text starts right after the two header bytes.
-            IntPtr ptr = this.GetPointerAsInt() + 2; //offset: Don't read bLength and bDescriptorType
             string str;
+            unsafe
+            {
+            fixed (void* p = &this)
+            {
+            IntPtr ptr = new IntPtr(p) + 2; //offset: Don't read bLength and bDescriptorType
             // Descriptor type 3 is the USB string descriptor, holding UTF-16LE text; e.g. bLength
             // 10 gives (10 - 2) / 2 = 4 characters.
             if (this.bDescriptorType == 3)
@@ -29,6 +33,8 @@ namespace ElveRo.WebCommUtils.Comm.UsbDriver
                 byte[] dest = new byte[this.bLength - 2];
                 Marshal.Copy(ptr, dest, 0, dest.Length);
                 str = Encoding.UTF8.GetString(dest);
+            }
+            }
             }
             
             return str;
