@@ -43,7 +43,7 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
                 {
                     objectManager.SetObjectInSlotNode(DevTool.GetSlotObject("onboardslots", strSlotName), "pcd3.commsmodule.pcd3f215f110");
                     bOK &= DevTool.SetStringProperty("onboardslots", strSlotName, "mstp", "mstpport", strCurrentPort);
-                    bOK &= DevTool.SetStringProperty("onboardslots", strSlotName, "mstp2", "mstp2", strNextPort);
+                    bOK &= DevTool.SetStringProperty("onboardslots", strSlotName, "mstp2", "mstpport2", strNextPort);
                 }
                 else
                 {
