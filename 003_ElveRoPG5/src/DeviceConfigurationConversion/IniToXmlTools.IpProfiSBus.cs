@@ -189,7 +189,7 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
 			// The module is only disabled on an exact "0". A missing key falls through to the
 			// enabled branch, whereas the older models skip the module unless the key is exactly
 			// "1".
-			if ((iniConfig.GetValue("IPModule", "IPModuleUsed") == "0"))		// #93220 Disable Ethernet if IP Module Used = 0
+			if ((iniConfig.GetValue("IPModule", "IPModuleUsed") == "0"))		// Disable Ethernet if IP Module Used = 0
 			{
 				bSuccess = DevTool.SetStringProperty("onboardcomms", "ethernet", "tcpip", "enabledtcpip", "0");
 				bSuccess &= DevTool.SetStringProperty("onboardcomms", "ethernet", "ethersbus", "ethersbusenabled", "0");
@@ -209,7 +209,6 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
 				if (!String.IsNullOrEmpty(tcpParameters.sIPGateway))
 					bSuccess &= DevTool.SetStringProperty("onboardcomms", "ethernet", "tcpip", "defaultrouter", tcpParameters.sIPGateway);
 
-				// #105617
 				if (!String.IsNullOrEmpty(tcpParameters.sIPPGUPort))
 				{
 					// Only "0" and "1" are copied straight into both pgutcpip and porttype. Any
@@ -424,8 +423,8 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
 		}
 
 
-		//#90557 renamed all lower case
-		//#100568 Profi-S-Bus only for workbench 2.1.XXX 
+		//renamed all lower case
+		//Profi-S-Bus only for workbench 2.1.XXX 
 		public static bool SetProfiSBus1_PCD2M480()
 		{
 			if ((iniConfig.GetValue("ProfiSbus1", "Enabled") != "1")) { return (true); }
@@ -445,7 +444,7 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
 			ProfiSBusParametersProperties profiSBusParaProp = GetProfiSBusParametersProperties("ProfiSbus1");
 			return SetProfiSBusProperties("snet", "0", profiSBusProp) & SetProfiSBusParametersProperties("snet", profiSBusParaProp);
 		}
-		//#100568 Profi-S-Bus only for workbench 2.1.XXX
+		//Profi-S-Bus only for workbench 2.1.XXX
 		public static bool SetProfiSBus1_PCD3M2xx0_PCD3M3xx0_PCD3M6xx0()
 		{
 			if ((iniConfig.GetValue("ProfiSbus1", "Enabled") != "1")) { return (true); }
@@ -464,8 +463,8 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
 			return SetProfiSBusProperties("snet", "2", profiSBusProp) & SetProfiSBusParametersProperties("snet", profiSBusParaProp);
 		}
 
-		//#100568 Profi-S-Bus only for workbench 2.1.XXX
-		//#119966 Profisbus activated in PGU channel by default
+		//Profi-S-Bus only for workbench 2.1.XXX
+		//Profisbus activated in PGU channel by default
 		public static bool SetProfiSBus1_PCD3M5340()
 		{
 			if ((iniConfig.GetValue("ProfiSbus1", "Enabled") != "1")) { return (true); }
@@ -488,7 +487,7 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
 
 
 
-		//#100568 Profi-S-Bus only for workbench 2.1.XXX
+		//Profi-S-Bus only for workbench 2.1.XXX
 		public static bool SetProfiSBus2_PCD2M480()
 		{
 			if ((iniConfig.GetValue("ProfiSbus2", "Enabled") != "1")) { return (true); }
@@ -625,7 +624,7 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
 			// ignored.
 			return SetProfiSBusGatewayProperties("snet", profiSBusGateway);
 		}
-		//#100568 Profi-S-Bus only for workbench 2.1.XXX
+		//Profi-S-Bus only for workbench 2.1.XXX
 		public static bool SetProfiSBusGateway_PCD3M2xx0_PCD3M3xx0_PCD3M6xx0()
 		{
 			if ((iniConfig.GetValue("ProfiSbusGway", "ProfiSbusGwayUsed") != "1")) { return (true); }
@@ -642,7 +641,7 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
 			return SetProfiSBusGatewayProperties("snet", profiSBusGateway);
 		}
 
-		//#100568 Profi-S-Bus..
+		//Profi-S-Bus..
 		public static bool SetProfiSBusGateway_PCD3M5340()
 		{
 			if ((iniConfig.GetValue("ProfiSbusGway", "ProfiSbusGwayUsed") != "1")) { return (true); }

@@ -1569,7 +1569,7 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
 					DevTool.GetPropertyValueStringFromSlot(xIPSlotNode, "ethernetrionetwork"));
 
 				// Added to update IP Wrapper - IP/Ethernet dialog - PCD/HostName
-				// Also added for PCD1.M2 - bug 0000165: PCD1 IP module issue - XMLTool 2.0.34
+				// Also added for PCD1.M2 (PCD1 IP module) - XMLTool 2.0.34
                 if (sIPModuleCategory == "IPModule")
                 {
                     result &= iniConfig.ModifyValue("DevConfSettings", "devConf_DeviceName", string.Empty, true);
