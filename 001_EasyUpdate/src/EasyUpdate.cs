@@ -131,11 +131,11 @@ namespace EasyUpdate
         }
         else if (m_autorun)
         {
-          Environment.Exit(105);
+          Environment.Exit((int)Program.ErrorCodes.BadPackage);
         }
         else
         {
-          Environment.Exit(105);
+          Environment.Exit((int)Program.ErrorCodes.BadPackage);
         }
       }
       else

@@ -209,7 +209,7 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
 
             // On leaving the first page, the stored settings are applied again when Restored is
             // set.
-            if (this._currentpage == 0) //!< Restore device settings.
+            if (this._currentpage == (int)Pages.Device) //!< Restore device settings.
                 if (_wizardManager.Restored)
                     _wizardManager.RestoreSettings();
 
@@ -886,18 +886,18 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
             // Both the password box and the service key box share this menu. The target box is
             // chosen by the tab index (3 for Generate, 2 for Target), not by which control opened
             // the menu.
-            if (tabPages.SelectedIndex == 3 && !String.IsNullOrEmpty(txPassword.Text))
+            if (tabPages.SelectedIndex == (int)Pages.Generate && !String.IsNullOrEmpty(txPassword.Text))
                 Clipboard.SetText(txPassword.Text);
-            if (tabPages.SelectedIndex == 2 && !String.IsNullOrEmpty(txServiceKey.Text))
+            if (tabPages.SelectedIndex == (int)Pages.Target && !String.IsNullOrEmpty(txServiceKey.Text))
                 Clipboard.SetText(txServiceKey.Text);
         }
 
         //! \brief event handler for Paste menu
         private void mnuPaste_Click(object sender, EventArgs e)
         {
-            if (tabPages.SelectedIndex == 3)
+            if (tabPages.SelectedIndex == (int)Pages.Generate)
                 txPassword.Text = Clipboard.GetText();
-            if (tabPages.SelectedIndex == 2)
+            if (tabPages.SelectedIndex == (int)Pages.Target)
                 txServiceKey.Text = Clipboard.GetText();
         }
 
@@ -908,10 +908,10 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
             // current box is not empty.
             mnuPaste.Enabled = Clipboard.ContainsText();
 
-			if (tabPages.SelectedIndex == 3)
+			if (tabPages.SelectedIndex == (int)Pages.Generate)
 				mnuCopy.Enabled = txPassword.Text.Length > 0;
 
-            if (tabPages.SelectedIndex == 2)
+            if (tabPages.SelectedIndex == (int)Pages.Target)
                 mnuCopy.Enabled = txServiceKey.Text.Length > 0;
         }
 

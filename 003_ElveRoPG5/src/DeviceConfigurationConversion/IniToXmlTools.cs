@@ -419,12 +419,12 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
             string sCommsModule = iniConfig.GetValue("Pcd", "CommsModule3");
             // Compares against the text "5"; any value other than 5 or 13 leaves socket C as the
             // device file set it.
-            if (sCommsModule == (5).ToString())
+            if (sCommsModule == DCC_Global.iPCDMODULE_PCD7F75X.ToString())
             {
                 objectManager.SetObjectInSlotNode(DevTool.GetSlotObject("onboardcomms", "socketC"), "pcd7.commsmodule.pcd7f7500");
                 return true;
             }
-            else if (sCommsModule == (13).ToString())
+            else if (sCommsModule == DCC_Global.iPCDMODULE_PCD7F74.ToString())
             {
                 objectManager.SetObjectInSlotNode(DevTool.GetSlotObject("onboardcomms", "socketC"), "pcd7.commsmodule.pcd7f7400");
                 return true;

@@ -17,7 +17,7 @@ namespace ElveRo.PG5.XmlPropertyGrid
 
             // "*****" is passed through unchecked, so the masked placeholder shown in the grid is
             // accepted as-is and skips the character and length rules.
-            if (output == "*****")
+            if (output == XPG_Global.sPASSWORD_DEFINED)
                 return konv;
 
             // Checked before the length tests, so a string with bad characters reports the
@@ -26,11 +26,11 @@ namespace ElveRo.PG5.XmlPropertyGrid
             {
                 throw new Exception("Password not valid. Only characters 'A' to 'Z' and '0' to '9' are valid.");
             }
-            else if (((string)konv).Length > 25)
+            else if (output.Length > XPG_Global.iPASSWORD_MAXLENGTH)
             {
                 throw new Exception("Password too long.");
             }
-            else if (((string)konv).Length == 0)
+            else if (output.Length == 0)
             {
                 throw new Exception("Missing password.");
             }

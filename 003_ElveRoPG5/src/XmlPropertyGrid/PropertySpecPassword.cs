@@ -23,9 +23,9 @@ namespace ElveRo.PG5.XmlPropertyGrid
 
             // The real password is never kept: "00000000" or empty shows as empty, and anything
             // else is replaced by the "*****" mask.
-            if ((GetValue() == "00000000") || 
+            if ((GetValue() == XPG_Global.sPASSWORD_DEFAULT) || 
                 String.IsNullOrEmpty(GetValue())) SetValue(string.Empty);
-            else SetValue("*****");
+            else SetValue(XPG_Global.sPASSWORD_DEFINED);
                        
             ConverterTypeName = typeof(PasswordConverter).AssemblyQualifiedName;
 

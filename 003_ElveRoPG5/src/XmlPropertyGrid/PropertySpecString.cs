@@ -52,8 +52,8 @@ namespace ElveRo.PG5.XmlPropertyGrid
         public StringLength()
         {
             // The defaults allow 0 to 80 characters.
-            this.sMinLength = 0.ToString();
-            this.sMaxLength = 80.ToString();
+            this.sMinLength = XPG_Global.iSTRINGMINLENGTH.ToString();
+            this.sMaxLength = XPG_Global.iSTRINGMAXLENGTH.ToString();
         }
         private string sMinLength;
         private string sMaxLength;
@@ -91,7 +91,7 @@ namespace ElveRo.PG5.XmlPropertyGrid
         }
         public int GetMinLength()
         {
-            int iMin = 0;
+            int iMin = XPG_Global.iSTRINGMINLENGTH;
             try
             {
                 iMin = Int32.Parse(this.sMinLength);
@@ -104,7 +104,7 @@ namespace ElveRo.PG5.XmlPropertyGrid
         }
         public int GetMaxLength()
         {
-            int iMax = 80;
+            int iMax = XPG_Global.iSTRINGMAXLENGTH;
             try
             {
                 // The stored text came through UInt32, so values above Int32.MaxValue fail here
