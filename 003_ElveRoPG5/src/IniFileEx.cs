@@ -875,12 +875,12 @@ namespace ElveRo.PG5 {
 
                     buffer.Append(value);
                 }
-                string text2 = buffer.ToString();
+                string valueText = buffer.ToString();
                 buffer.Clear();
                 // Trimming runs after unescaping, so escaped tabs or line breaks at either end are
                 // removed too unless spacePreserve is set.
                 if (!spacePreserve) {
-                    text2 = text2.Trim();
+                    valueText = valueText.Trim();
                 }
 
                 string valueComment = null;
@@ -911,7 +911,7 @@ namespace ElveRo.PG5 {
                 // The first occurrence of a name takes the pending comment as the property's
                 // Comment.
                 if (!section.TryGetValue(name, out item)) {
-                    item = section.Add(name, null, new Value(text2, valueComment));
+                    item = section.Add(name, null, new Value(valueText, valueComment));
                     if (comment != null) {
                         item.Comment = comment;
                         comment = null;
@@ -932,13 +932,13 @@ namespace ElveRo.PG5 {
                             break;
                         }
                         case OptionDuplicateName.OverrideFirst: {
-                            item[0] = new Value(text2, valueComment);
+                            item[0] = new Value(valueText, valueComment);
                             item.Comment = comment;
                             comment = null;
                             break;
                         }
                         case OptionDuplicateName.MultiValue: {
-                            item.Add(new Value(text2, valueComment));
+                            item.Add(new Value(valueText, valueComment));
                             if (comment != null) {
                                 if (item.Comment == null) {
                                     item.Comment = comment;

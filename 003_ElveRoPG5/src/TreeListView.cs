@@ -466,7 +466,7 @@ namespace ElveRo.PG5
 					case WM_SIZE: // Window size
 					case WM_HSCROLL: // Horizontal scroll
 					case WM_VSCROLL: // Vertical scroll
-						HideTooltip2();
+						HideTooltipKeepSubItem();
 						Focus();
 						break;
 					case WM_NOTIFY:
@@ -488,7 +488,7 @@ namespace ElveRo.PG5
 						}
 						break;
 					case WM_MOUSEWHEEL:
-						HideTooltip2();
+						HideTooltipKeepSubItem();
 						// The wheel is swallowed while an editor is open, so the rows cannot
 						// scroll out from under the positioned edit control.
 						if (IsEditing())
@@ -1387,7 +1387,7 @@ namespace ElveRo.PG5
 		void OnMouseDown(object sender, MouseEventArgs e)
 		{
 			bButtonClicked = false;
-			HideTooltip2();
+			HideTooltipKeepSubItem();
 			ListViewHitTestInfo info = HitTest(e.Location);
 			if (info.Item == null || info.SubItem == null)
 				return;
@@ -2769,9 +2769,9 @@ namespace ElveRo.PG5
 				toolTipGraphics = this.CreateGraphics();
 			Font ft = cell.Font != null ? cell.Font : this.Font;
 			SizeF size = toolTipGraphics.MeasureString(s, ft);
-			int ittw = (int)size.Width;
+			int textWidth = (int)size.Width;
 			Rectangle rect = GetEditRectangle(node, iSubItemIndex);
-			bool show = rect.X + ittw > ClientRectangle.Width + 4 || ittw > rect.Width + 7;
+			bool show = rect.X + textWidth > ClientRectangle.Width + 4 || textWidth > rect.Width + 7;
 			// Catch tooltip at first visible character
 			if (rect.X + 5 < 0)
 			{
@@ -2794,7 +2794,7 @@ namespace ElveRo.PG5
 		}
 		/// <summary>
 		/// HideTooltip also forgets the current sub-item, so the tooltip can reappear over the same
-		/// cell. HideTooltip2 only hides it, so a scroll does not make the tooltip pop up again
+		/// cell. HideTooltipKeepSubItem only hides it, so a scroll does not make the tooltip pop up again
 		/// over the same cell.
 		/// </summary>
 		private void HideTooltip()
@@ -2803,7 +2803,7 @@ namespace ElveRo.PG5
 				toolTip.Hide(this);
 			toolTipSubItem = null;
 		}
-		private void HideTooltip2()
+		private void HideTooltipKeepSubItem()
 		{
 			if (toolTip != null)
 				toolTip.Hide(this);

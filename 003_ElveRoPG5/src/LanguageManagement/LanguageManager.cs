@@ -698,9 +698,9 @@ namespace ElveRo.PG5.LanguageManagement
                             tsi.Text = str;
                         foreach (ToolStripItem btndd in ((ToolStripDropDownButton)tsi).DropDownItems)
                         {
-                            string str0 = GetLanguageString(sMainControlName, btndd.Name);
-                            if (!string.IsNullOrEmpty(str0))
-                                btndd.Text = str0;
+                            string languageText = GetLanguageString(sMainControlName, btndd.Name);
+                            if (!string.IsNullOrEmpty(languageText))
+                                btndd.Text = languageText;
                         }
                     }
 
@@ -711,9 +711,9 @@ namespace ElveRo.PG5.LanguageManagement
                             tsi.Text = str;
                         foreach (ToolStripItem tsb in ((ToolStripSplitButton)tsi).DropDownItems)
                         {
-                            string str0 = GetLanguageString(sMainControlName, tsb.Name);
-                            if (!string.IsNullOrEmpty(str0))
-                                tsb.Text = str0;
+                            string languageText = GetLanguageString(sMainControlName, tsb.Name);
+                            if (!string.IsNullOrEmpty(languageText))
+                                tsb.Text = languageText;
                         }
                     }
                 }

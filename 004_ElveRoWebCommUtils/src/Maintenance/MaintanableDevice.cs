@@ -870,25 +870,25 @@ namespace ElveRo.WebCommUtils.Maintenance
                     string.Format("Invalid response from PCD (status code = {0}).", res.StatusCode));
             }
 
-            string res2;
+            string responseText;
             using (var outputStream = res.GetNewBodyStream())
             using (var reader = new StreamReader(outputStream))
             {
-                res2 = reader.ReadToEnd();
+                responseText = reader.ReadToEnd();
             }
             string salt = null, time = null, serialnumber = null;
 
             // If the device answers with a login page, the values come from response headers
             // instead of the body.
-            if (res2.Contains(MAGIC_LOGIN_SEARCH_STRING))
+            if (responseText.Contains(MAGIC_LOGIN_SEARCH_STRING))
             {
                 serialnumber = res.Headers["X-Serial"];
                 salt = res.Headers["X-Salt"];
                 time = res.Headers["X-Time"];
             }
-            else if (!res2.Contains(MAGIC_TAG_NOT_FOUND_TAG_VALUE))
+            else if (!responseText.Contains(MAGIC_TAG_NOT_FOUND_TAG_VALUE))
             {
-                var tags = res2.Split('&');
+                var tags = responseText.Split('&');
                 serialnumber = tags[0];
                 salt = tags[1];
                 time = tags[2];

@@ -440,10 +440,10 @@ namespace ElveRo.WebCommUtils.Comm.UsbDriver
                 // actually received.
                 IntPtr pdata = Marshal.AllocHGlobal((int)rdBufSize);
                 // Zeroes at most the first 8 bytes; the rest of the buffer is left uninitialised and
-                // only dtsz bytes are read back.
+                // only bytesRead bytes are read back.
                 Marshal.Copy(new byte[8], 0, pdata, (int)Math.Min(8u, rdBufSize));
                 Overlapped ov = new Overlapped();
-                uint dtsz = 0;
+                uint bytesRead = 0;
                 try
                 {
                     if (this.timeout > 0)
@@ -452,7 +452,7 @@ namespace ElveRo.WebCommUtils.Comm.UsbDriver
 
                         // Timed reads always use USB_SHORT_TRANSFER_OK and ignore the flags
                         // argument, so a short packet ends the read with its count.
-                        if (!this.drv.UsbDriver.BulkRead(this.Handle, iface, endpoint, USB_SHORT_TRANSFER_OK, pdata, rdBufSize, ref dtsz, ref ov))
+                        if (!this.drv.UsbDriver.BulkRead(this.Handle, iface, endpoint, USB_SHORT_TRANSFER_OK, pdata, rdBufSize, ref bytesRead, ref ov))
                         {
                             throw new UsbDriverException("USB bulk read failed.");
                         }
@@ -465,7 +465,7 @@ namespace ElveRo.WebCommUtils.Comm.UsbDriver
                         }
                         try
                         {
-                            dtsz = ov.GetBytesRead(this);
+                            bytesRead = ov.GetBytesRead(this);
                         }
 
                         catch (Exception ex)
@@ -480,14 +480,14 @@ namespace ElveRo.WebCommUtils.Comm.UsbDriver
                     }
                     else
                     {
-                        if (!this.drv.UsbDriver.BulkRead(this.Handle, iface, endpoint, flags, pdata, rdBufSize, ref dtsz, IntPtr.Zero))
+                        if (!this.drv.UsbDriver.BulkRead(this.Handle, iface, endpoint, flags, pdata, rdBufSize, ref bytesRead, IntPtr.Zero))
                         {
                             throw new UsbDriverException("USB bulk read failed.");
                         }
                     }
-                    // dtsz is the byte count from the driver, e.g. 5 bytes read into a 64-byte
+                    // bytesRead is the byte count from the driver, e.g. 5 bytes read into a 64-byte
                     // buffer gives a 5-byte result.
-                    byte[] data = new byte[dtsz];
+                    byte[] data = new byte[bytesRead];
                     Marshal.Copy(pdata, data, 0, data.Length);
                     return data;
                 }

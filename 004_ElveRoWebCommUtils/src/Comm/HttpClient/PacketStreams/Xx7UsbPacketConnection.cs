@@ -262,23 +262,23 @@ namespace ElveRo.WebCommUtils.Comm.HttpClient.PacketStreams {
          }
 
          // long size
-         int plz = 0;
-         plz += data[0] << 24;
-         plz += data[1] << 16;
-         plz += data[2] << 8;
-         plz += data[3];
+         int payloadLength = 0;
+         payloadLength += data[0] << 24;
+         payloadLength += data[1] << 16;
+         payloadLength += data[2] << 8;
+         payloadLength += data[3];
 
          // crc
-         int recievedCrc = data[5];
+         int receivedCrc = data[5];
 
          // Rejects a first read that carries more bytes than the header declares, since ret is
          // sized from that length.
-         if (data.Length - 8 > plz) {
+         if (data.Length - 8 > payloadLength) {
             Log(LogMessageType.Error, "xx7Usb: Receive too much USB data.");
             throw new CommException("Received too much USB data.", "ReceiveXx7UsbTelegram");
          }
 
-         byte[] ret = new byte[plz];
+         byte[] ret = new byte[payloadLength];
          int crc = 0;
          for (int i = 8; i < data.Length; i++) {
             ret[i - 8] = data[i];
@@ -288,8 +288,8 @@ namespace ElveRo.WebCommUtils.Comm.HttpClient.PacketStreams {
          int dataOffset = data.Length - 8;
          // Loops until the full declared length has arrived. Each BulkRead may return fewer bytes
          // than requested.
-         while (dataOffset != plz) {
-            int toRead = Math.Min(plz - dataOffset, MAX_READBUF);
+         while (dataOffset != payloadLength) {
+            int toRead = Math.Min(payloadLength - dataOffset, MAX_READBUF);
             byte[] buf;
             try {
                Thread.Sleep(DELAY_BEFORE_READING);
@@ -309,8 +309,8 @@ namespace ElveRo.WebCommUtils.Comm.HttpClient.PacketStreams {
 
          // The checksum is the XOR of all payload bytes across every read, compared with header
          // byte 5.
-         if (crc != recievedCrc) {
-            Log(LogMessageType.Error, "xx7Usb: CRC failure. Expected: {0}, is: {1}", recievedCrc, crc);
+         if (crc != receivedCrc) {
+            Log(LogMessageType.Error, "xx7Usb: CRC failure. Expected: {0}, is: {1}", receivedCrc, crc);
             throw new CommException("Invalid data recieved, checksum error.", "ReceiveXx7UsbTelegram");
          }
 
