@@ -10,22 +10,22 @@ namespace ElveRo.PG5.PasswordEval
 	{
 		#region Constants
 
-		const int ScallPasswordLength		= 4;	// Bonus points for total length
-		const int ScallUppercaseLetters		= 2;	// Bonus points for uppercase letters
-		const int ScallLowercaseLetters		= 2;	// Bonus points for lowercase letters
-		const int ScallDigits				= 4;	// Bonus points for numbers			
-		const int ScallSymbols				= 6;	// Bonus points for symbols	
-		const int ScallMiddleNumberOrSymbols= 2;	// Bonus points for numbers or symbols in the middle of the password
-		const int ScallRequirements			= 2;	// Bonus points for complying with password requirements
+		const int PointsPasswordLength		= 4;	// Bonus points for total length
+		const int PointsUppercaseLetters		= 2;	// Bonus points for uppercase letters
+		const int PointsLowercaseLetters		= 2;	// Bonus points for lowercase letters
+		const int PointsDigits				= 4;	// Bonus points for numbers			
+		const int PointsSymbols				= 6;	// Bonus points for symbols	
+		const int PointsMiddleNumberOrSymbols= 2;	// Bonus points for numbers or symbols in the middle of the password
+		const int PointsRequirements			= 2;	// Bonus points for complying with password requirements
 
-		const int ScallLetterOnly			= -1;	// Deducted points if password all letters
-		const int ScallDigitOnly			= -1;	// Deducted points if password all numbers
-		const int ScallRepeatedChar			= -1;	// Deducted points for repeated chars
+		const int PointsLetterOnly			= -1;	// Deducted points if password all letters
+		const int PointsDigitOnly			= -1;	// Deducted points if password all numbers
+		const int PointsRepeatedChar			= -1;	// Deducted points for repeated chars
 
-		const int ScallConsecUppercaseLetters		= -2;	// Deducted points for repeated uppercase letters
-		const int ScallConsecLowercaseLetters		= -2;	// Deducted points for repeated lowercase letters
-		const int ScallConsecDigits					= -2;	// Deducted points for repeated digits
-		const int ScallSequentialChars				= -3;	// Deducted points for sequential characters
+		const int PointsConsecUppercaseLetters		= -2;	// Deducted points for repeated uppercase letters
+		const int PointsConsecLowercaseLetters		= -2;	// Deducted points for repeated lowercase letters
+		const int PointsConsecDigits					= -2;	// Deducted points for repeated digits
+		const int PointsSequentialChars				= -3;	// Deducted points for sequential characters
 
 
 
@@ -44,7 +44,7 @@ namespace ElveRo.PG5.PasswordEval
 			// Letter-only starts false for an empty password, so no length penalty applies to it.
 			bool bIsLetterOnly=(pwd.Length>0), bIsDigitOnly=true, bHasLetter=false;
 
-			int nRepercussions=0;			
+			int nScore=0;			
 			char cLastChar='\0';
 			double nRepInc=0;
 			bool bHadUpperCase = false, bHadLowerCase = false, bHadDigit = false;
@@ -220,56 +220,56 @@ namespace ElveRo.PG5.PasswordEval
 			}
 			
 
-			nRepercussions=0;
+			nScore=0;
 
 			
-			nRepercussions += ScallPasswordLength * pwd.Length;
+			nScore += PointsPasswordLength * pwd.Length;
 
 			// Add bonus points if password contains uppercase letters
 			if (nUpperCount > 0)						
-				nRepercussions += ScallUppercaseLetters * (pwd.Length - nUpperCount);
+				nScore += PointsUppercaseLetters * (pwd.Length - nUpperCount);
 
 			// Add bonus points if password contains lowercase letters
 			if (nLowerCount > 0)						
-				nRepercussions += ScallLowercaseLetters * (pwd.Length - nLowerCount);
+				nScore += PointsLowercaseLetters * (pwd.Length - nLowerCount);
 
 			// Add bonus points if password contains numeric characters
 			if (bIsDigitOnly == false)				
-				nRepercussions += ScallDigits * nNumberCount;
+				nScore += PointsDigits * nNumberCount;
 
 			// Add bonus points if password contains symbol characters
-			nRepercussions += ScallSymbols * nSymbolCount;
+			nScore += PointsSymbols * nSymbolCount;
 
 			// Add bonus points if password contains mid-numeric/symbol characters
-			nRepercussions += ScallMiddleNumberOrSymbols * (nMidCharCount - nTrailingCharCount);
+			nScore += PointsMiddleNumberOrSymbols * (nMidCharCount - nTrailingCharCount);
 
 			// add bonus points for holding all required characters
-			nRepercussions += ScallRequirements * nRequirements;
+			nScore += PointsRequirements * nRequirements;
 
 			// Deduct points if password contains only letters
 			if (bIsLetterOnly) 		
-				nRepercussions += ScallLetterOnly * pwd.Length;
+				nScore += PointsLetterOnly * pwd.Length;
 
 			// Deduct points if password contains only numbers
 			if (bIsDigitOnly)				
-				nRepercussions += ScallDigitOnly * pwd.Length;
+				nScore += PointsDigitOnly * pwd.Length;
 
 			// Deduct points if password contains repeated characters
-			nRepercussions += ScallRepeatedChar * (int)nRepInc;
+			nScore += PointsRepeatedChar * (int)nRepInc;
 
 			// Deduct points for consecutive uppercase letters
-			nRepercussions += ScallConsecUppercaseLetters * nConsecUppercaseLetters;
+			nScore += PointsConsecUppercaseLetters * nConsecUppercaseLetters;
 
 			// Deduct points for consecutive lowercase letters
-			nRepercussions += ScallConsecLowercaseLetters * nConsecLowercaseLetters;
+			nScore += PointsConsecLowercaseLetters * nConsecLowercaseLetters;
 
 			// Deduct points for consecutive number characters
-			nRepercussions += ScallConsecDigits * nConsecDigits;
+			nScore += PointsConsecDigits * nConsecDigits;
 
 			// Deduct points for sequential characters 
-			nRepercussions += ScallSequentialChars * nSeqChar;
+			nScore += PointsSequentialChars * nSeqChar;
 
-			return nRepercussions;
+			return nScore;
 
 		}
 	}
