@@ -16,7 +16,7 @@ namespace ElveRo.WebCommUtils.Comm.HttpClient.PacketStreams {
       /// <summary>
       /// Payload per packet is 230 minus the 5-byte header, which is 225 bytes.
       /// </summary>
-      const int MAX_DATA_PACKET = 230 - EXT_DK_HEADER_SIZE;
+      const int MAX_DATA_PACKET = MAX_TELEGRAM_SIZE - EXT_DK_HEADER_SIZE;
 
       /// <summary>
       /// Reads larger than this are made in several BulkRead calls.
@@ -102,7 +102,7 @@ namespace ElveRo.WebCommUtils.Comm.HttpClient.PacketStreams {
       /// </summary>
       public byte[] GetResponsePacket(out bool lastPacketReceived) {
          byte[] data = ReceiveXx7UsbTelegram(device);
-         if (data.Length < 5) {
+         if (data.Length < EXT_DK_HEADER_SIZE) {
             Log(LogMessageType.Error, "xx7Usb: Invalid packet received. Too small: {0}", new HexFormater(data));
             throw new CommException("Invalid packet received. Too small.", "GetResource");
          }
@@ -113,7 +113,7 @@ namespace ElveRo.WebCommUtils.Comm.HttpClient.PacketStreams {
          SendOk(device);
 
          var ret = new byte[data.Length - EXT_DK_HEADER_SIZE];
-         Array.Copy(data, 5, ret, 0, ret.Length);
+         Array.Copy(data, EXT_DK_HEADER_SIZE, ret, 0, ret.Length);
          // Records the time the last response packet arrived, which StartNewRequest uses to space
          // requests apart.
          if (lastPacketReceived) {
@@ -163,7 +163,7 @@ namespace ElveRo.WebCommUtils.Comm.HttpClient.PacketStreams {
          ret[2] = 0x7f;
          ret[3] = 0x7f;
          ret[4] = (byte) (isLast ? 0 : 1);
-         Array.Copy(data, 0, ret, 5, data.Length);
+         Array.Copy(data, 0, ret, EXT_DK_HEADER_SIZE, data.Length);
          return ret;
       }
 
