@@ -19,8 +19,8 @@ namespace ElveRo.PG5.Printing
 		{
 			// Defaults used when no saved settings exist: window at 20,20, size 600 by 500, normal
 			// state.
-			WindowLocation = new Point(20, 20);
-			WindowSize = new Size(600, 500);
+			WindowLocation = new Point(PE_Global.iPrintPreviewX, PE_Global.iPrintPreviewY);
+			WindowSize = new Size(PE_Global.iPrintPreviewWidth, PE_Global.iPrintPreviewHeight);
 			WindowState = FormWindowState.Normal;
 		}
 	}
