@@ -776,13 +776,14 @@ namespace EasyUpdate
     [DllImport("user32.dll")]
     private static extern int AppendMenu(int hMenu, int Flagsw, int IDNewItem, string lpNewItem);
 
+    // The IDs of the system menu items that WndProc handles.
+    private const int ABOUTID = 1234, LOGID = 1235;
+
     private void SetupSystemMenu()
     {
       const int MF_STRING = 0x0000;
       const int MF_USECHECKBITMAPS = 0x0200;
       const int MF_SEPARATOR = 0x0800;
-      // These IDs must match the cases handled in WndProc.
-      const int ABOUTID = 1234, LOGID = 1235;
 
       // The system menu is a Windows API; elsewhere (Mono) the calls would throw inside Load.
       if (Environment.OSVersion.Platform != PlatformID.Win32NT)
@@ -807,11 +808,11 @@ namespace EasyUpdate
       // Test if the About item was selected from the system menu
       if (m.Msg == WM_SYSCOMMAND) switch ((int)m.WParam)
         {
-          case 1234:
+          case ABOUTID:
             var about = new AboutBox1();
             about.ShowDialog(this);
             break;
-          case 1235:
+          case LOGID:
             if (Program.LogFileName != null)
               System.Diagnostics.Process.Start(Program.LogFileName);
             break;
