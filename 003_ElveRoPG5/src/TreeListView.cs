@@ -871,8 +871,7 @@ namespace ElveRo.PG5
 					rect.Width = e.Item.Bounds.Width - rect.X;
 				if (bNormalEditableCell)
 				{
-					Rectangle rect2 = rect;
-					e.Graphics.FillRectangle(node.OwnerView.selectionBackBrush, rect2);
+					e.Graphics.FillRectangle(node.OwnerView.selectionBackBrush, rect);
 					rect.X += iOffset + 2;
 					rect.Width -= iOffset + 2;
 				}
