@@ -143,7 +143,7 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
             if (this._pg5Version.Major < 2 || (this._pg5Version.Major == 2 && this._pg5Version.Minor < 3)) 
                 throw new DeviceException(DeviceException.ErrorCodes.NotSupportedVersion, new[] { this._pg5Version.ToString() }, null);
 
-            if (step > 0)
+            if (step >= (int)Pages.Source)
             {
                 Firmware.Validate();
                 WebFiles.Validate();
@@ -154,10 +154,10 @@ namespace ZALRIVO.PG5.Addon.EasyUpdateWizard
                         throw new DeviceException(DeviceException.ErrorCodes.BuidRequired, new[] { this.FileName }, null);
             }
 
-            if(step >= 2)
+            if(step >= (int)Pages.Target)
                 ConnectionSettings.Validate();
 
-            if (step >= 3)
+            if (step >= (int)Pages.Generate)
                 Package.Validate();
 
             return true;
