@@ -64,7 +64,7 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
             
             // An empty password and "00000000" both mean no programming password; the stored
             // timeout is then ignored and "1" is written instead.
-            if (String.IsNullOrEmpty(sPassword) || sPassword == "00000000")
+            if (String.IsNullOrEmpty(sPassword) || sPassword == DCC_Global.sPASSWORD_EMPTY)
             {
                 // no programming password is used
                 bOK = DevTool.SetBoolProperty("this", "this", "password", "passwordenabled", false);

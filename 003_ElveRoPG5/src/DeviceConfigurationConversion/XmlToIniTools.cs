@@ -23,7 +23,7 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
 		public static bool SetPCDPassword()
 		{
 			// Default value assigned manually - when no password set in XML
-			string sPcdPassword = "00000000";
+			string sPcdPassword = DCC_Global.sPASSWORD_EMPTY;
 			// These defaults are written when the password is disabled, so an earlier password is
 			// overwritten.
 			string sPcdPasswordTimeout = "1";
