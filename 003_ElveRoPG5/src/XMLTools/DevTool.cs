@@ -2902,7 +2902,7 @@ namespace ElveRo.PG5.XMLTools
 				{
 					if (HasSlot(xObject))
 					{
-						string sNextSlotsPath = sSlotListFullPath + "." + GetSlotNameFromSlot(xSlot) + ".slots";
+						string sNextSlotsPath = sSlotFullName + ".slots";
 						GetMemoryImageAddressUsedRec(sNextSlotsPath, sCurrentSlot, bMediaMappingEnabled, bInputMemory, ref addressUsed);
 					}
 				}
@@ -3289,7 +3289,7 @@ namespace ElveRo.PG5.XMLTools
 				{
 					if (HasSlot(xObject))
 					{
-						string sNextSlotsPath = sSlotListFullPath + "." + GetSlotNameFromSlot(xSlot) + ".slots";
+						string sNextSlotsPath = sSlotFullName + ".slots";
 						GetMediaAddressUsedRec(sNextSlotsPath, sCurrentSlot, bMediaIsRegister, ref mediaAddressUsed);
 					}
 				}
@@ -3589,7 +3589,7 @@ namespace ElveRo.PG5.XMLTools
 				{
 					if (HasSlot(xObject))
 					{
-						string sNextSlotsPath = sSlotListFullPath + "." + GetSlotNameFromSlot(xSlot) + ".slots";
+						string sNextSlotsPath = xSlotFullName + ".slots";
 
 						GetProcessImageSlotListRec(sNextSlotsPath, sFullNameOfSlotToExclude, bInputProcessImage, ref slotsWithProcessImage);
 					}
@@ -4192,7 +4192,7 @@ namespace ElveRo.PG5.XMLTools
 				{
 					if (HasSlot(xObject))
 					{
-						string sNextSlotsPath = sSlotListFullPath + "." + GetSlotNameFromSlot(xSlot) + ".slots";
+						string sNextSlotsPath = xSlotFullName + ".slots";
 
 						GetMediaMappingSlotListRec(sNextSlotsPath, sFullNameOfSlotToExclude, bCheckMediaType, bMapToRegister, ref slotsWithMediaMapping);
 					}
