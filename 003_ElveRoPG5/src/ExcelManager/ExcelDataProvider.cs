@@ -244,7 +244,7 @@ namespace ElveRo.PG5.ExcelManager
                               GetReplacingHeaderQuery(worksheet, row) :
                                GetInsertQuery(worksheet, row);
 
-            if (ExecuteCountQuery(query) < 1) ExecuteQuery(GetInsertQuery(worksheet, row));
+            if (ExecuteQuery(query) < 1) ExecuteQuery(GetInsertQuery(worksheet, row));
             _isHeaderOverWritten = true;
         }
 
@@ -253,13 +253,11 @@ namespace ElveRo.PG5.ExcelManager
             var arrayParamHolder = new string[row.Count];
             for (var i = 0; i < arrayParamHolder.Length; i++) arrayParamHolder[i] = string.Format("F{0}=?", i + 1);
             var paramsHolder = string.Join(", ", arrayParamHolder);
-            var arrayFilter = new string[row.Count];
-            for (var i = 0; i < arrayFilter.Length; i++) arrayFilter[i] = string.Format("F{0}=?", i + 1);
-            var cmd = new OleDbCommand(string.Format("Update [{0}] set {1} where {2}", RemoveEndingDollar(worksheet), paramsHolder, string.Join(" and ", arrayFilter)), _connOleDd);
+            var cmd = new OleDbCommand(string.Format("Update [{0}] set {1} where {2}", RemoveEndingDollar(worksheet), paramsHolder, string.Join(" and ", arrayParamHolder)), _connOleDd);
             // OLE DB parameters are matched to '?' by position, so they need no names; the order
             // of the row is what counts.
             foreach (var str in row) cmd.Parameters.AddWithValue(null, str);
-            for (var i = 0; i < arrayFilter.Length; i++) cmd.Parameters.AddWithValue(null, string.Format("F{0}", i + 1));
+            for (var i = 0; i < arrayParamHolder.Length; i++) cmd.Parameters.AddWithValue(null, string.Format("F{0}", i + 1));
 
             return cmd;
         }
@@ -313,19 +311,7 @@ namespace ElveRo.PG5.ExcelManager
             }
         }
 
-        static void ExecuteQuery(OleDbCommand cmd)
-        {
-            try
-            {
-                cmd.ExecuteNonQuery();
-            }
-            catch (Exception ex)
-            {
-                throw new AdoNetProviderException(ex.Message, ex);
-            }
-        }
-
-        static int ExecuteCountQuery(OleDbCommand cmd)
+        static int ExecuteQuery(OleDbCommand cmd)
         {
             try
             {
