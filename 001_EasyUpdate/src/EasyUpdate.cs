@@ -90,29 +90,7 @@ namespace EasyUpdate
 
         if (m_options != null)
         {
-          // Factory mode is only allowed for encrypted packages. Otherwise the flag is dropped
-          // even if it was given on the command line.
-          if (!m_options.Encrypted)
-          {
-            m_factory = false;
-          }
-          // Credentials read from the package are cleared. In factory mode they are replaced with
-          // fixed factory credentials.
-          if (!m_factory)
-          {
-            m_options.WebServerPassword = m_options.FtpPassword = m_options.FtpUser = string.Empty;
-          }
-          else
-          {
-            m_options.FtpUser = "root";
-            m_options.FtpPassword = "<factory-ftp-password>";
-            m_options.WebServerPassword = string.Empty;
-          }
-
-          // Visibility is set before Checked so that the CheckedChanged handler can tell, from
-          // Visible, whether to accept the change.
-          this.chkFactoryReset.Visible = this.IsFactoryResetAvailable();
-          this.chkFactoryReset.Checked = this.m_factory;
+          this.ApplyFactoryRules();
 
           if (this.m_strHostName != string.Empty)
           {
@@ -626,22 +604,7 @@ namespace EasyUpdate
 
       if (this.m_options != null)
       {
-        if (!this.m_options.Encrypted)
-        {
-          m_factory = false;
-        }
-        if (!m_factory)
-        {
-          m_options.WebServerPassword = m_options.FtpPassword = m_options.FtpUser = string.Empty;
-        }
-        else
-        {
-          m_options.FtpUser = "root";
-          m_options.FtpPassword = "<factory-ftp-password>";
-          m_options.WebServerPassword = string.Empty;
-        }
-        this.chkFactoryReset.Visible = this.IsFactoryResetAvailable();
-        this.chkFactoryReset.Checked = this.m_factory;
+        this.ApplyFactoryRules();
         if (!string.IsNullOrEmpty(this.m_strHostName))
         {
           this.commType.Text = "TCP/IP";
@@ -657,6 +620,36 @@ namespace EasyUpdate
       this.lblOptions.Visible = this.m_options != null && !this.m_options.Encrypted;
       m_zipFileChanged = true;
       UpdateBtnStart();
+    }
+
+    /// <summary>
+    /// Applies a newly loaded package's rules to factory mode, its credentials and the factory box.
+    /// </summary>
+    private void ApplyFactoryRules()
+    {
+      // Factory mode is only allowed for encrypted packages. Otherwise the flag is dropped
+      // even if it was given on the command line.
+      if (!m_options.Encrypted)
+      {
+        m_factory = false;
+      }
+      // Credentials read from the package are cleared. In factory mode they are replaced with
+      // fixed factory credentials.
+      if (!m_factory)
+      {
+        m_options.WebServerPassword = m_options.FtpPassword = m_options.FtpUser = string.Empty;
+      }
+      else
+      {
+        m_options.FtpUser = "root";
+        m_options.FtpPassword = "<factory-ftp-password>";
+        m_options.WebServerPassword = string.Empty;
+      }
+
+      // Visibility is set before Checked so that the CheckedChanged handler can tell, from
+      // Visible, whether to accept the change.
+      this.chkFactoryReset.Visible = this.IsFactoryResetAvailable();
+      this.chkFactoryReset.Checked = this.m_factory;
     }
 
     private bool IsFactoryResetAvailable()
