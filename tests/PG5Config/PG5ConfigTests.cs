@@ -7,6 +7,7 @@ using ElveRo.PG5;
 using ElveRo.PG5.DeviceConfigurationConversion;
 using ElveRo.PG5.IniHandler;
 using ElveRo.PG5.Messages;
+using ElveRo.PG5.ObjectScript;
 using ElveRo.PG5.SNetConfigReading;
 using ElveRo.PG5.XMLTools;
 using ElveRo.PG5.XmlTemplateManager;
@@ -189,15 +190,15 @@ namespace Tests.PG5Config
             Assert.NotNull(om.GetTemplateNode("pcd.onboard.ethernet", null));
         }
 
-        static void UseDevice(string slots)
+        static void UseDevice(string slots, string slotCategory = "onboardcomms")
         {
             XmlDocument doc = new XmlDocument();
-            doc.LoadXml("<Object name='pcd.device.x'><SlotList><Category name='onboardcomms'>" + slots + "</Category></SlotList></Object>");
+            doc.LoadXml("<Object name='pcd.device.x'><SlotList><Category name='" + slotCategory + "'>" + slots + "</Category></SlotList></Object>");
             DevTool.xDeviceRoot = doc.DocumentElement;
         }
 
         [Fact]
-        public void IniToXml_ModemAloneAndGatewayOnTheSecondChannel_AreConfigured()
+        public void IniToXml_ModemAloneGatewayOnTheSecondChannelAndRedundancyRole_AreConfigured()
         {
             const string timing = "<Category name='timingserialsbus'><Item name='mode'/><Item name='baudrateserialsbus'/><Item name='timeoutserialsbus'/><Item name='tsdelay'/><Item name='tndelay'/></Category>";
             UseDevice("<Slot name='rs232'><Object><PropertyList><Category name='modem'><Item name='enabledmodem'>0</Item><Item name='modemname'/><Item name='modeminit'/><Item name='modemreset'/></Category>" + timing + "</PropertyList></Object></Slot>");
@@ -211,6 +212,12 @@ namespace Tests.PG5Config
             IniToXmlTools.iniConfig = IniStructure.InterpretIni(new[] { "[SbusGateway]", "GatewayUsed=1", "MasterPort=3", "BaudRate=5", "Mode=0", "TsDelay=0", "TnDelay=0", "Timeout=0", "BreakLength=4" });
             Assert.True(IniToXmlTools.SetSBusGateway_PCD2M170());
             Assert.Equal("2400", DevTool.GetStringProperty("onboardcomms", "socketB1", "timingserialsbus2", "baudrateserialsbus2"));
+
+            UseDevice("<Slot name='this'><Object><PropertyList><Category name='redundancy'><Item name='redundancyenabled'>0</Item></Category></PropertyList></Object></Slot>", "this");
+            IniToXmlTools.iniConfig = IniStructure.ReadIni(Data("device.5hw"));
+            IniToXmlTools.pcdConfig = IniStructure.InterpretIni(new[] { "[Redundancy]", "Enable=Secondary" });
+            IniToXmlTools.SetM6880CPU1FromSCFG();
+            Assert.Equal(2, DevTool.GetIntProperty("this", "this", "redundancy", "redundancyenabled"));
         }
 
         /// <summary>
@@ -233,6 +240,9 @@ namespace Tests.PG5Config
             LanverexObjectManager om = LoadChangedTemplates("IniToXmlTools.SetSBus();", "IniToXmlTools.SetSBus()");
             Assert.False(om.ScriptIniToXmlConversion(IniStructure.ReadIni(Data("device.5hw")), null, CreateDevice(om)));
             Assert.Equal("0", DevTool.GetStringProperty("this", "this", "system", "systemid"));
+            // a check reports the compiler's own error, also one whose text holds a brace
+            Exception error = Assert.Throws<Exception>(() => new ObjectScriptManager().CheckScripts("int x = 1 {", "", "", ""));
+            Assert.Contains("Compilation error in", error.Message);
         }
 
         [Fact]

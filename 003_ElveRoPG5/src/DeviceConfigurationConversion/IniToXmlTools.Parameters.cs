@@ -308,9 +308,10 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
             string s;
             int redundancyEnable = -1;
             s = pcdConfig.GetValue("Redundancy", "Enable");
-            // Maps the Enable text to 0 = off, 1 = primary, 2 = secondary. Any other text,
-            // including a missing value, leaves -1 and marks the whole conversion as failed, but
-            // the remaining redundancy keys are still copied.
+            // Maps the Enable text to 0 = off, 1 = primary, 2 = secondary, the redundancy mode
+            // written below. Any other text, including a missing value, leaves -1, writes no mode
+            // and marks the whole conversion as failed, but the remaining redundancy keys are
+            // still copied.
             switch (s)
             {
                 case "Primary":
@@ -326,6 +327,8 @@ namespace ElveRo.PG5.DeviceConfigurationConversion
                     bResult = false;
                     break;
             }
+            if (redundancyEnable != -1)
+                bResult &= DevTool.SetIntProperty("this", "this", "redundancy", "redundancyenabled", redundancyEnable);
             // Primary has priority.
             s = pcdConfig.GetValue("Redundancy", "PrimaryIsPrio");
             bResult &= DevTool.SetStringProperty("this", "this", "redundancy", "primaryhasprio", s);
