@@ -93,8 +93,8 @@ namespace ElveRo.PG5.ObjectScript
 						continue;
 					// Check stops at the first error, while Compile traces every one of them.
 					if ( check )
-						throw new Exception( string.Format( String.Format( "Compilation error in '{0}': Line {1}, Col {2}, {3} : Error {4} - {5}",
-						                                        Name, e.Line, e.Column, e.FileName, e.ErrorNumber, e.ErrorText ) ) );
+						throw new Exception( String.Format( "Compilation error in '{0}': Line {1}, Col {2}, {3} : Error {4} - {5}",
+						                                        Name, e.Line, e.Column, e.FileName, e.ErrorNumber, e.ErrorText ) );
 
 					Trace.WriteLineIf( OS_Global.OS_Switch.TraceError,
 					                   string.Format( "Compilation error in '{0}': Line {1}, Col {2}, {3} : Error {4} - {5}",
