@@ -182,8 +182,9 @@ namespace ElveRo.WebCommUtils.Maintenance
             string dirName;
             SplitPath(directory, out path, out dirName);
             JsonData json = null;
-            // Up to 6 attempts with a 10 s timeout each; errors are swallowed and only the final
-            // status code decides the outcome.
+            // Up to 6 attempts with a 10 s timeout each; the errors of the first five are
+            // swallowed, the sixth's reaches the caller, and the final status code decides the
+            // outcome.
             int attempt = 0;
             do
             {
@@ -192,14 +193,13 @@ namespace ElveRo.WebCommUtils.Maintenance
                     json = GetJsonResponseFor(@"/cgi-bin/ftp.json?rmdir=" + dirName + @"&pwd=" + path + GetFtpAuth(), out statusCode, 10000);
                     break;
                 }
-                catch
+                catch when (attempt < 5)
                 {
                 }
                 attempt++;
             } while (attempt < 6);
             if (statusCode != "200")
             {
-                // If every attempt threw, json is still null here.
                 throw new FtpJsonException("Error while deleting directory (" + json["desc"] + ").", statusCode, json);
             }
         }
@@ -450,16 +450,16 @@ namespace ElveRo.WebCommUtils.Maintenance
                     Log(LogMessageType.Info, "Response: {0}", body);
                     try
                     {
-                        // Any JSON error body is reported as an FtpJsonException; the catch below
-                        // rethrows it unless an earlier protocol exception was recorded.
+                        // Any JSON error body is reported as an FtpJsonException; only a body that
+                        // is not JSON goes to the catch below.
                         var json = JsonMapper.ToObject(body);
                         throw new FtpJsonException("Error while getting file (server error: " +
                                                    json["desc"] + ").", response.StatusCode, json);
                     }
-                    catch
+                    catch (Exception e) when (!(e is FtpJsonException))
                     {
-                        // That catch also catches the FtpJsonException thrown just above it, so a
-                        // recorded protocol exception takes precedence over the JSON error.
+                        // A recorded protocol exception takes precedence over the invalid-JSON
+                        // error.
                         if (ex != null)
                         {
                             throw ex;
