@@ -4,6 +4,7 @@ namespace Tests.WebCommUtils
     using System.IO;
     using System.Linq;
     using System.Net;
+    using System.Security.Authentication;
     using ElveRo.WebCommUtils.Comm.HttpClient;
     using ElveRo.WebCommUtils.Maintenance;
     using PcdStandIn;
@@ -70,6 +71,11 @@ namespace Tests.WebCommUtils
             device.ServiceKey = "SK-2";
             device.ForceReauthorization();
             Assert.Throws<ResponseException>(() => device.DirectoryExists("/M1:"));
+
+            // a controller without service keys refuses the login, also on the first request of an install
+            pcd.ServiceKey = null;
+            device.ForceReauthorization();
+            Assert.Throws<AuthenticationException>(() => device.GetValues("NT-PCD,State"));
         }
     }
 }

@@ -822,7 +822,7 @@ namespace ElveRo.WebCommUtils.Maintenance
                     Log(LogMessageType.Error, " -> {0}", e.InnerException.Message);
                 }
 
-                if (e is ResponseException)
+                if (e is ResponseException || e is AuthenticationException)
                 {
                     throw;
                 }
