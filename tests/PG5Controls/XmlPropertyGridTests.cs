@@ -181,6 +181,13 @@ namespace Tests.PG5Controls
             grid.SetProperties("CPU", "this.this", (XmlElement)om.MergePropertiesAndData("pcd.controller.pcd3m5540", null), device, "");
             Assert.Equal("1.10.0.0", Rows().Single(row => row.Label == "maxfirmwareversion").Value);
 
+            // a firmware version that the list lacks goes back to the default, and the rows follow the default
+            XmlElement cpu = (XmlElement)om.MergePropertiesAndData("pcd.controller.pcd3m5540", null);
+            cpu.SelectSingleNode("//Item[@name='firmwareversion']/Value").InnerText = "1.12.0.0";
+            cpu.SelectSingleNode("//Category[@name='firmware']").InnerXml += "<Item name='newer' type='int' minfwacc='1.10'><Default>0</Default><Value>0</Value></Item>";
+            grid.SetProperties("CPU", "this.this", cpu, device, "");
+            Assert.True(Rows().Single(row => row.Label == "newer").PropertyDescriptor.IsReadOnly);
+
             grid.SetProperties("Ethernet", "onboardcomms.ethernet", (XmlElement)om.MergePropertiesAndData("pcd.onboard.ethernet", null), device, "");
             Assert.Equal(11, Rows().Length);
             Assert.Contains(Rows(), row => row.Label == "ipaddress");

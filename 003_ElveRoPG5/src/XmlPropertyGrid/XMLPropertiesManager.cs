@@ -1536,10 +1536,11 @@ namespace ElveRo.PG5.XmlPropertyGrid
                     if(xFirmwareVersion == null)
                     {
                         // If the stored firmware version is not among the listed items, the
-                        // firmware category goes back to its defaults, and the lookup is repeated
-                        // with that value.
+                        // firmware category goes back to its defaults, and the version and the
+                        // lookup are taken again from that value.
                         PropTool.SetDefaultPropertyValueToCategory("firmware", false);
                         sFirmwareVersion        = PropTool.GetPropertyValueString("firmwareversion");
+                        firmwareVersion         = VersionEx.Parse(sFirmwareVersion, '.');
                         xFirmwareVersion        = xFirmwareVersionProperty.SelectSingleNode($"//StringItem[@value='{sFirmwareVersion}']");
                     }
                     // 2.3. If next node is found be need to increment 
